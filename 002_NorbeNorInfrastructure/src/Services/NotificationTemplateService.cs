@@ -1,0 +1,116 @@
+using Microsoft.EntityFrameworkCore;
+using NorbeNor.Domain.Entities;
+using NorbeNor.Domain.Models;
+using NorbeNor.Infrastructure.Data;
+using NorbeNor.Infrastructure.Interfaces;
+
+namespace NorbeNor.Infrastructure.Services;
+
+public class NotificationTemplateService : ServiceBase<NotificationTemplate>, INotificationTemplateService
+{
+    public NotificationTemplateService(NorbeNorContext context) : base(context, context.NotificationTemplate)
+    {
+    }
+
+    protected override IQueryable<NotificationTemplate> IdQuery(int id)
+    {
+        return DbContext.NotificationTemplate.Where(x => x.NotificationTemplateId == id);
+    }
+
+
+    #region Mappings
+
+    /// <summary>
+    /// b and at may be null from the left joins, so every field taken from them is nullable; nty
+    /// must not be null.
+    /// </summary>
+    private static NotificationTemplateWithFK NewTemplate(NotificationTemplate nt, NotificationType nty, BallotStatus b, AlertTrigger at)
+    {
+        var nwfk = new NotificationTemplateWithFK()
+        {
+            NotificationTemplateId = nt.NotificationTemplateId,
+            TemplateText = nt.TemplateText,
+            TemplateTextES = nt.TemplateTextES,
+            Name = nt.Name,
+            Description = nt.Description,
+            IsEnabled = nt.IsEnabled,
+            NotificationTypeId = nty.NotificationTypeId,
+            NotificationTypeInternalName = nty.InternalName,
+            BallotStatusId = b?.BallotStatusId,
+            InternalStatusName = b?.InternalStatusName,
+            InternalStatusReason = b?.InternalStatusReason,
+            ExternalStatusName = b?.ExternalStatusName,
+            ExternalStatusReason = b?.ExternalStatusReason,
+            IsStatusEnabled = b?.IsEnabled,
+            IsStatusSubscribable = b?.IsSubscribable,
+            StatusOrder = b?.StatusOrder,
+            AccountOrgId = nt.FkNotificiationTemplateAccountOrgId,
+            AlertTriggerId = at?.AlertTriggerId,
+            AlertTriggerExternalName = at?.ExternalTriggerName
+        };
+        return nwfk;
+    }
+
+    public async Task<NotificationTemplateWithFK> GetWithFKAsync(int id)
+    {
+        // Same left-join shape as GetAllWithFKAsyncAsync, narrowed to one id; returns null when
+        // the id or its notification type is not found.
+        var nwfk = await DbContext.NotificationTemplate.Where(nt => nt.NotificationTemplateId == id)
+            .Join(DbContext.NotificationType,
+                    nt => nt.FkNotificationTemplateNotificationTypeId, nty => nty.NotificationTypeId, (nt, nty) => new { nt, nty })
+            .GroupJoin(DbContext.BallotStatus, h => h.nt.FkNotificationTemplateBallotStatusId, b => b.BallotStatusId, (h, bl) => new { h, bl })
+            .SelectMany(h => h.bl.DefaultIfEmpty(),
+            (h, bl) => new { h.h.nt, h.h.nty, b = bl })
+            .GroupJoin(DbContext.AlertTrigger, h => h.nt.FkNotificationTemplateAlertTriggerId, at => at.AlertTriggerId, (h, atl) => new { h, atl })
+            .SelectMany(h => h.atl.DefaultIfEmpty(),
+            (h, atl) => new { h.h.nt, h.h.nty, h.h.b, at = atl })
+            .Select(h => NewTemplate(h.nt, h.nty, h.b, h.at))
+            .FirstOrDefaultAsync();
+
+        return nwfk;
+    }
+
+    public override async Task<List<NotificationTemplate>> GetAllAsync()
+    {
+        return await DbContext.NotificationTemplate.Join(DbContext.NotificationType,
+                    nt => nt.FkNotificationTemplateNotificationTypeId, nty => nty.NotificationTypeId, (nt, nty) => new { nt, nty })
+                .Join(DbContext.BallotStatus, h => h.nt.FkNotificationTemplateBallotStatusId, b => b.BallotStatusId, (h, b) => h.nt)
+                .ToListAsync();
+
+    }
+
+    public async Task<List<NotificationTemplateWithFK>> GetAllWithFKAsyncAsync(int accountOrgId = -1, string notificationTypeInternalName = null)
+    {
+        var q = DbContext.NotificationTemplate.Join(DbContext.NotificationType,
+                    nt => nt.FkNotificationTemplateNotificationTypeId, nty => nty.NotificationTypeId, (nt, nty) => new { nt, nty })
+            .GroupJoin(DbContext.BallotStatus, h => h.nt.FkNotificationTemplateBallotStatusId, b => b.BallotStatusId, (h, bl) => new { h, bl })
+            .SelectMany(h => h.bl.DefaultIfEmpty(),
+            (h, bl) => new { h.h.nt, h.h.nty, b = bl })
+            .GroupJoin(DbContext.AlertTrigger, h => h.nt.FkNotificationTemplateAlertTriggerId, at => at.AlertTriggerId, (h, atl) => new { h, atl })
+            .SelectMany(h => h.atl.DefaultIfEmpty(),
+            (h, atl) => new { h.h.nt, h.h.nty, h.h.b, at = atl });
+
+        // filter or order
+        if (notificationTypeInternalName != null)
+        {
+            q = q.Where(h => h.nty.InternalName == notificationTypeInternalName);
+        }
+
+        // -1 is the "no filter" value; any other id, including 0, restricts to that organisation.
+        if (accountOrgId != -1)
+        {
+            q = q.Where(h => h.nt.FkNotificiationTemplateAccountOrgId == accountOrgId);
+        }
+        else
+        {
+            // Ordering is applied only when no organisation filter is given; false sorts before
+            // true, so disabled templates come first.
+            q = q.OrderBy(h => h.nt.IsEnabled);
+
+        }
+
+        return await q.Select(h => NewTemplate(h.nt, h.nty, h.b, h.at)).ToListAsync();
+    }
+
+    #endregion
+}

@@ -1,0 +1,217 @@
+using Microsoft.Extensions.Configuration;
+using System.Net.Http.Json;
+using NorbeNor.Domain.Entities;
+using NorbeNor.Domain.Models;
+using NorbeNor.Domain.Models.SystemManagementApi;
+using NorbeNor.Infrastructure.Helpers;
+using NorbeNor.Infrastructure.Interfaces;
+
+
+namespace NorbeNor.Infrastructure.Services
+{
+    /// <summary>
+    /// Reads global settings for a system from the system-management API and types each value by
+    /// its dataType.
+    /// </summary>
+    public class SystemSettingService : SystemManagementApiBase, ISystemSettingService
+    {        
+        private readonly HttpClient _httpClient;
+        /// <summary>
+        /// This field is not read in the shown code.
+        /// </summary>
+        private readonly SystemEnvironment _env = SystemEnvironment.Development;
+
+        public SystemSettingService(IConfiguration configuration, HttpClient httpClient) : base(configuration, httpClient)
+        {
+           
+            _httpClient = httpClient;
+        }
+
+        public async Task<SystemSetting> GetAsync(string internalName)
+        {
+
+            var token = await GetSysMgmtApiTokenAsync();
+
+            //add token to client
+            AddTokenToClient(token);
+
+            // The system id for "NorbeNor" is looked up on every call, so each GetAsync makes two
+            // requests.
+            var resp = await _httpClient.GetFromJsonAsyncSafe<SystemSettingResponse>(path: $"/api/settings/getbyinternalname/{await GetSystemIdByInternalNameAsync("NorbeNor")}/{internalName}", caller: "GetAsync");     
+
+            if (resp is not null && resp.succeeded && resp.data is not null)
+            {
+                SystemSetting ss = new()
+                {
+                    SystemSettingId = resp.data.id,
+                    InternalName = resp.data.internalName,
+                    ExternalName = resp.data.externalName,
+                    FkSystemSettingSystemId = resp.data.systemId,
+                    IntValue = resp.data.dataType == (int)DataTypes.Int ? int.Parse(resp.data.value) : null,
+                    BitValue = resp.data.dataType == (int)DataTypes.Bit ? bool.Parse(resp.data.value) : false,
+                    VarcharValue = resp.data.dataType == (int)DataTypes.Bit || resp.data.dataType == (int)DataTypes.Int ? null: resp.data.value,
+                    IsSettingEnabled = resp.data.isEnabled
+                };
+                return ss;
+            }                       
+            return new SystemSetting();
+        }
+
+        /// <summary>
+        /// Maps known internal names onto the SystemSettings fields. Unknown names are ignored, and
+        /// a name that appears twice ends with the last value.
+        /// </summary>
+        public async Task<SystemSettings> GetAllBySystemInternalNameAsObjAsync(string internalName)
+        {
+            var token = await GetSysMgmtApiTokenAsync();
+
+            //add token to client
+            AddTokenToClient(token);
+
+            // The system id is looked up after the token is attached, so the lookup request goes
+            // out with the token.
+            var internalID = await GetSystemIdByInternalNameAsync(internalName);
+
+            var resp = await _httpClient.GetFromJsonAsyncSafe<SystemSettingsResponse>(path: $"/api/settings/getbysystemid/{internalID}",caller: "GetAllBySystemInternalNameAsObjAsync");
+            
+            if (resp is not null && resp.succeeded && resp.data is not null)
+            {
+                SystemSettings settings = new();
+
+                foreach (var s in resp.data)
+                {
+
+
+                    SystemSetting ss = new()
+                    {
+                        SystemSettingId = s.id,
+                        InternalName = s.internalName,
+                        ExternalName = s.externalName,
+                        FkSystemSettingSystemId = s.systemId,
+                        IntValue = s.dataType == (int)DataTypes.Int ? int.Parse(s.value) : null,
+                        BitValue = s.dataType == (int)DataTypes.Bit ? bool.Parse(s.value) : false,
+                        VarcharValue = s.dataType == (int)DataTypes.Bit || s.dataType == (int)DataTypes.Int ? null : s.value,
+                        IsSettingEnabled = s.isEnabled
+                    };
+
+                    switch (ss.InternalName)
+                    {
+                        case "sms_notifications":
+                            settings.SMSNotifications = ss.BitValue;
+                            break;
+                        case "email_notifications":
+                            settings.EmailNotifications = ss.BitValue;
+                            break;
+                        case "dashboard_notifications":
+                            settings.DashboardNotifications = ss.BitValue;
+                            break;
+                        case "phone_call_notifications":
+                            settings.PhoneCallNotifications = ss.BitValue;
+                            break;
+                        case "notification_chat_button":
+                            settings.NotificationChatButton = ss.BitValue;
+                            break;
+                        case "language_preference_selector":
+                            settings.LanguagePreferenceSelector = ss.BitValue;
+                            break;
+                        case "twilio_phone_number":
+                            settings.TwilioPhoneNumber = ss.VarcharValue;
+                            break;
+                        case "allow_external_notifications":
+                            settings.AllowExternalNotifications = ss.BitValue;
+                            break;
+                        case "auto_subscribe_public_users":
+                            settings.AutoSubscibePublicUsers = ss.BitValue;
+                            break;
+                        case "allow_internal_user_password_reset":
+                            settings.AllowInternalUserPasswordReset = ss.BitValue;
+                            break;
+                        case "password_reset_url":
+                            settings.PasswordResetUrl = ss.VarcharValue;
+                            break;
+                        case "allow_internal_user_email_update":
+                            settings.AllowInternalUserUpdateEmail = ss.BitValue;
+                            break;
+                        case "email_update_url":
+                            settings.EmailUpdateUrl = ss.VarcharValue;
+                            break;
+                        case "allow_internal_user_resend_notification":
+                            settings.AllowInternalUserResendNotification = ss.BitValue;
+                            break;
+                        case "allow_internal_user_custom_message":
+                            settings.AllowInternalUserCustomMessage = ss.BitValue;
+                            break;
+                        case "alert_trigger_view":
+                            settings.AlertTriggerView = ss.BitValue;
+                            break;
+
+                        case "alert_trigger_add":
+                            settings.AlertTriggerAdd = ss.BitValue;
+                            break;
+                        case "alert_trigger_edit":
+                            settings.AlertTriggerEdit = ss.BitValue;
+                            break;
+                        case "ballot_status_view":
+                            settings.BallotStatusView = ss.BitValue;
+                            break;
+                        case "ballot_status_add":
+                            settings.BallotStatusAdd = ss.BitValue;
+                            break;
+                        case "ballot_status_edit":
+                            settings.BallotStatusEdit = ss.BitValue;
+                            break;
+                        case "norbenor_logout_minutes":
+                            // A missing int gives 0 minutes.
+                            settings.NorbeNorLogoutMinutes = ss.IntValue ?? 0;
+                            break;
+                        case "allow_upload_alert":
+                            settings.AllowUploadAlert = ss.BitValue;
+                            break;
+                        case "allow_upload_ballot":
+                            settings.AllowUploadBallot = ss.BitValue;
+                            break;
+                        case "allow_upload_election":
+                            settings.AllowUploadElection = ss.BitValue;
+                            break;
+                        case "allow_upload_registrant":
+                            settings.AllowUploadRegistrant = ss.BitValue;
+                            break;
+                        case "alert_trigger_templates_view":
+                            settings.AlertTriggerTemplatesView = ss.BitValue;
+                            break;
+                        case "alert_trigger_templates_add":
+                            settings.AlertTriggerTemplatesAdd = ss.BitValue;
+                            break;
+                        case "alert_trigger_templates_edit":
+                            settings.AlertTriggerTemplatesEdit = ss.BitValue;
+                            break;
+                        case "text_alert_sending_start_time":
+                            settings.TextAlertSendingStartTime = ss.VarcharValue;
+                            break;
+                        case "text_alert_sending_end_time":
+                            settings.TextAlertSendingEndTime = ss.VarcharValue;
+                            break;
+                        case "text_alert_sending_time_zone":
+                            settings.TextAlertSendingTimeZone = ss.VarcharValue;
+                            break;
+                        case "message_from_name":
+                            settings.MessageFromName = ss.VarcharValue;
+                            break;
+                        case "allow_external_user_password_reset":
+                            settings.AllowExternalUserPasswordReset = ss.BitValue;
+                            break;
+                        case "sms_text_alert_limit":
+                            // A missing int gives 160, for example an Int setting whose value was
+                            // null. A non-Int setting with this name gives null and so also 160.
+                            settings.SmsMessageMaxLength = ss.IntValue ?? 160;
+                            break;
+
+                    }
+                }
+                return settings;
+            }
+            return new SystemSettings();         
+        }
+
+    }
+}
