@@ -2,7 +2,7 @@ using NorbeNor.Domain.Entities;
 using NorbeNor.Domain.Models;
 using NorbeNor.Domain.Models.SystemManagementApi;
 using NorbeNor.Infrastructure.Models.SystemManagement;
-using NorbeNor.Infrastructure.Models.SystemManagement.GetInternalUserResult;
+using static NorbeNor.Infrastructure.Models.SystemManagement.GetInternalUserResult;
 
 namespace NorbeNor.Infrastructure.Interfaces;
 

@@ -1,6 +1,6 @@
 using NorbeNor.Domain.Models;
 using NorbeNor.Infrastructure.Models.SystemManagement;
-using NorbeNor.Infrastructure.Models.SystemManagement.BackgroundImageResult;
+using static NorbeNor.Infrastructure.Models.SystemManagement.BackgroundImageResult;
 using SendGrid.Helpers.Mail;
 
 namespace NorbeNor.Infrastructure.Interfaces;

@@ -1,4 +1,3 @@
-using App.Common;
 using Azure.Identity;
 using Azure.Security.KeyVault.Secrets;
 using Microsoft.Extensions.Configuration;

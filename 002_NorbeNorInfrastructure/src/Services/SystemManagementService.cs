@@ -7,7 +7,6 @@ using NorbeNor.Domain.Entities;
 using NorbeNor.Domain.Models;
 using NorbeNor.Infrastructure.Models.SystemManagement;
 using NorbeNor.Infrastructure.Interfaces;
-using NorbeNor.Infrastructure.Helpers;
 
 
 namespace NorbeNor.Infrastructure.Services

@@ -5,7 +5,6 @@ using NorbeNor.Domain.Entities;
 using NorbeNor.Domain.Models;
 using NorbeNor.Domain.Models.SystemManagementApi;
 using NorbeNor.Infrastructure.Interfaces;
-using NorbeNor.Infrastructure.Helpers;
 
 namespace NorbeNor.Infrastructure.Services
 {

@@ -3,7 +3,7 @@ using System.Net.Http.Json;
 using NorbeNor.Domain.Entities;
 using NorbeNor.Domain.Models;
 using NorbeNor.Domain.Models.SystemManagementApi;
-using NorbeNor.Infrastructure.Helpers;
+using NorbeNor.Domain.Enums;
 using NorbeNor.Infrastructure.Interfaces;
 
 
@@ -19,7 +19,7 @@ namespace NorbeNor.Infrastructure.Services
         /// <summary>
         /// This field is not read in the shown code.
         /// </summary>
-        private readonly SystemEnvironment _env = SystemEnvironment.Development;
+        private readonly SystemEnvironment _env = SystemEnvironment.DEV;
 
         public SystemSettingService(IConfiguration configuration, HttpClient httpClient) : base(configuration, httpClient)
         {

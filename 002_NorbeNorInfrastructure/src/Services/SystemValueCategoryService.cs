@@ -1,7 +1,6 @@
 using Microsoft.Extensions.Configuration;
 using System.Net.Http.Json;
 using NorbeNor.Domain.Models.SystemManagementApi;
-using NorbeNor.Infrastructure.Helpers;
 using NorbeNor.Infrastructure.Interfaces;
 
 namespace NorbeNor.Infrastructure.Services

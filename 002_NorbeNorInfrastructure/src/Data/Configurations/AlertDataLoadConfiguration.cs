@@ -1,7 +1,6 @@
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using NorbeNor.Domain.Entities;
-using NorbeNor.Domain.Interfaces;
 
 namespace NorbeNor.Infrastructure.Data.Configurations;
 

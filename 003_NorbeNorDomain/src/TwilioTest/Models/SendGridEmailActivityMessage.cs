@@ -1,0 +1,5 @@
+namespace TwilioTest.Models;
+
+public class SendGridEmailActivityMessage
+{
+}
