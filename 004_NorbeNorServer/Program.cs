@@ -1,3 +1,4 @@
+using System.Text.Json.Serialization;
 using Microsoft.EntityFrameworkCore;
 using NorbeNor.Infrastructure.Data;
 using NorbeNor.Infrastructure.Interfaces;
@@ -44,7 +45,10 @@ services.AddHttpClient<ISystemValueCategoryService, SystemValueCategoryService>(
 services.AddHttpClient<ISystemValueService, SystemValueService>(SystemManagementApi);
 services.AddHttpClient<TrackingService>(SystemManagementApi);
 
-services.AddControllers();
+// The entities reference each other, so a cycle is cut rather than written; the entities' non-nullable
+// navigations are not required of posted bodies.
+services.AddControllers(o => o.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true)
+    .AddJsonOptions(o => o.JsonSerializerOptions.ReferenceHandler = ReferenceHandler.IgnoreCycles);
 
 var app = builder.Build();
 

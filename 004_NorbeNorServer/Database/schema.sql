@@ -117,7 +117,7 @@ CREATE TABLE dbo.notification_template (
     template_text character varying(500) NOT NULL,
     template_text_es character varying(500) NOT NULL,
     name character varying(50) NOT NULL DEFAULT (('')),
-    description character varying(150) NOT NULL,
+    description character varying(150),
     is_enabled boolean NOT NULL,
     valid_from timestamp NOT NULL DEFAULT now(),
     valid_to timestamp NOT NULL DEFAULT '9999-12-31 23:59:59',

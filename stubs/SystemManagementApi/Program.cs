@@ -182,12 +182,14 @@ app.MapGet("/api/externalusers/search", async (string? term, SysMgmtContext db) 
 app.MapPost("/api/externalusers/updateemail", async (EmailUpdateBody body, SysMgmtContext db) =>
 {
     var account = await db.PublicAccount.FindAsync(body.id);
-    if (account is null) return Refuse("User not found.");
-    if (string.IsNullOrWhiteSpace(body.newEmailAddress) || await db.PublicAccount.AnyAsync(p => p.Login == body.newEmailAddress && p.PublicAccountId != body.id))
-        return Refuse("That e-mail address cannot be used.");
-    account.Login = body.newEmailAddress;
-    await db.SaveChangesAsync();
-    return Answer(true);
+    var usable = account is not null && !string.IsNullOrWhiteSpace(body.newEmailAddress)
+        && !await db.PublicAccount.AnyAsync(p => p.Login == body.newEmailAddress && p.PublicAccountId != body.id);
+    if (usable)
+    {
+        account!.Login = body.newEmailAddress;
+        await db.SaveChangesAsync();
+    }
+    return new EmailUpdateReturn { data = usable, messages = usable ? [] : ["That e-mail address cannot be used."], succeeded = usable };
 });
 
 // Sets the new password of the account whose login is the body's e-mail, stored as a hash.

@@ -1,5 +1,7 @@
+using System.Net.Http.Json;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
+using NorbeNor.Domain.Models;
 
 namespace NorbeNor.Tests;
 
@@ -10,6 +12,16 @@ namespace NorbeNor.Tests;
 public class ServerFactory : WebApplicationFactory<Program>
 {
     public T Service<T>(IServiceScope scope) where T : notnull => scope.ServiceProvider.GetRequiredService<T>();
+
+    /// <summary>
+    /// A token from the stand-in's sign-in, or null when it refuses the login.
+    /// </summary>
+    public static async Task<string?> SignInAsync(string login, string password)
+    {
+        using var standIn = new HttpClient();
+        var response = await standIn.PostAsJsonAsync("http://127.0.0.1:5001/api/tokens", new { username = login, password });
+        return response.IsSuccessStatusCode ? (await response.Content.ReadFromJsonAsync<SystemManagementBearerTokenReturn>())!.data.token : null;
+    }
 }
 
 [CollectionDefinition(nameof(ServerCollection))]

@@ -22,7 +22,7 @@ namespace NorbeNor.Domain.Entities
         /// </summary>
         public string TemplateTextES { get; set; }
         public string Name { get; set; }
-        public string Description { get; set; }
+        public string? Description { get; set; }
         public bool IsEnabled { get; set; }
         public virtual BallotStatus FkNotificationTemplateBallotStatus { get; set; }
         public virtual NotificationType FkNotificationTemplateNotificationType { get; set; }

@@ -1,0 +1,43 @@
+using Microsoft.AspNetCore.Mvc;
+using NorbeNor.Domain.Entities;
+using NorbeNor.Domain.Models;
+using NorbeNor.Infrastructure.Interfaces;
+using NorbeNor.Infrastructure.Services;
+
+namespace NorbeNor.Server.Controllers;
+
+[ApiController]
+[Route("api/notification-template")]
+public class NotificationTemplateController(INotificationTemplateService templates, NotificationTypeService notificationTypes) : ControllerBase
+{
+    [HttpGet("get-all-with-fk")]
+    public Task<List<NotificationTemplateWithFK>> GetAllWithFk(string? notificationTypeInternalName) =>
+        templates.GetAllWithFKAsyncAsync(-1, notificationTypeInternalName);
+
+    [HttpPost("add")]
+    public async Task<NotificationTemplate?> Add(NotificationTemplateWithFK template) => await templates.AddAsync(await ToEntityAsync(template));
+
+    [HttpPost("update")]
+    public async Task<NotificationTemplate?> Update(NotificationTemplateWithFK template) => await templates.UpdateAsync(await ToEntityAsync(template));
+
+    [HttpDelete("delete/{id:int}")]
+    public Task Delete(int id) => templates.DeleteAsync(id);
+
+    /// <summary>
+    /// The posted template as the entity, its notification type found by internal name.
+    /// </summary>
+    private async Task<NotificationTemplate> ToEntityAsync(NotificationTemplateWithFK template) => new()
+    {
+        NotificationTemplateId = template.NotificationTemplateId,
+        FkNotificationTemplateNotificationTypeId = (await notificationTypes.GetAsync(template.NotificationTypeInternalName)).NotificationTypeId,
+        FkNotificationTemplateBallotStatusId = template.BallotStatusId,
+        FkNotificiationTemplateAccountOrgId = template.AccountOrgId,
+        FkNotificationTemplateAlertTriggerId = template.AlertTriggerId,
+        FkNotificationTemplateTrackingId = template.TrackingId,
+        Name = template.Name,
+        Description = template.Description,
+        TemplateText = template.TemplateText,
+        TemplateTextES = template.TemplateTextES,
+        IsEnabled = template.IsEnabled
+    };
+}
