@@ -9,6 +9,8 @@ using NorbeNor.Infrastructure.Services;
 AppContext.SetSwitch("Npgsql.EnableLegacyTimestampBehavior", true);
 
 var builder = WebApplication.CreateBuilder(args);
+// The client's files are served from the build output in every environment.
+builder.WebHost.UseStaticWebAssets();
 var configuration = builder.Configuration;
 var services = builder.Services;
 
@@ -52,7 +54,10 @@ services.AddControllers(o => o.SuppressImplicitRequiredAttributeForNonNullableRe
 
 var app = builder.Build();
 
+app.UseBlazorFrameworkFiles();
+app.UseStaticFiles();
 app.MapControllers();
+app.MapFallbackToFile("index.html");
 
 app.Run();
 

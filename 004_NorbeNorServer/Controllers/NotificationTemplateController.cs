@@ -24,7 +24,8 @@ public class NotificationTemplateController(INotificationTemplateService templat
     public Task Delete(int id) => templates.DeleteAsync(id);
 
     /// <summary>
-    /// The posted template as the entity, its notification type found by internal name.
+    /// The posted template as the entity, its notification type found by internal name; the form's
+    /// optional Spanish text is stored empty when left out, as its column requires a value.
     /// </summary>
     private async Task<NotificationTemplate> ToEntityAsync(NotificationTemplateWithFK template) => new()
     {
@@ -37,7 +38,7 @@ public class NotificationTemplateController(INotificationTemplateService templat
         Name = template.Name,
         Description = template.Description,
         TemplateText = template.TemplateText,
-        TemplateTextES = template.TemplateTextES,
+        TemplateTextES = template.TemplateTextES ?? string.Empty,
         IsEnabled = template.IsEnabled
     };
 }

@@ -457,13 +457,15 @@ SELECT 3, name, name, int_value, varchar_value, bit_value, true FROM (VALUES
 ) AS s(name, int_value, varchar_value, bit_value);
 
 INSERT INTO account_org (account_org_id, external_identifier, formatted_identifier, internal_name, external_name, is_county, is_vendor, is_state)
-VALUES (1, 101, '101', 'Sample County', 'Sample County', true, false, false);
+VALUES (1, 101, '101', 'Sample County', 'Sample County', true, false, false),
+    (2, 200, '200', 'State Elections Office', 'State Elections Office', false, false, true);
 
--- Staff user 1 (password NorbeNor-Staff1) with a role holding the subscriber permissions.
+-- Staff user 1 (password NorbeNor-Staff1) of the state office, which oversees the county, with a role
+-- holding the subscriber permissions.
 INSERT INTO internal_account (internal_account_id, first_name, last_name, login, password_hash, password_salt, is_account_disabled, last_login,
     created_datetime, fk_internal_account__account_org_id, is_mfa_enabled, valid_from, valid_to)
 VALUES (1, 'Sam', 'Staff', 'staff@norbenor.local', '20000:DaV0FSl1kO4ht8N3awa3RpRtnmlvUiaC:R45J4jMGqLCczntUfowulwekBy0=',
-    'DaV0FSl1kO4ht8N3awa3RpRtnmlvUiaC', false, now(), now(), 1, false, now(), '9999-12-31 23:59:59');
+    'DaV0FSl1kO4ht8N3awa3RpRtnmlvUiaC', false, now(), now(), 2, false, now(), '9999-12-31 23:59:59');
 INSERT INTO system_access_internal_account (fk_system_access__internal_account_id, fk_system_access__system_id, is_access_enabled) VALUES (1, 3, true);
 INSERT INTO system_permission (system_permission_id, permission_name, fk_system_permission__system_id, created_date, modified_date) VALUES
     (1, 'Subscriber Preferences - View', 3, now(), now()),

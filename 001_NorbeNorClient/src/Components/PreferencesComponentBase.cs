@@ -20,7 +20,7 @@ namespace NorbeNor.Client.Components
         /// Escape and backdrop clicks are disabled, so every dialog must be closed through its own
         /// buttons and always yields a result.
         /// </summary>
-        protected readonly DialogOptions DialogOptions = new() { CloseOnEscapeKey = false, DisableBackdropClick = true };
+        protected readonly DialogOptions DialogOptions = new() { CloseOnEscapeKey = false, BackdropClick = false };
 
         [Inject]
         protected IStringLocalizer<SharedResources> SharedLoc { get; set; } = null!;

@@ -5,7 +5,6 @@ using MudBlazor;
 using NorbeNor.Client.Shared;
 using NorbeNor.Domain.Models;
 using NorbeNor.Shared;
-using NorbeNor.Shared.ResultsClass;
 
 namespace NorbeNor.Client.Pages
 {

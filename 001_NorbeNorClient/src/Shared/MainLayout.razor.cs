@@ -64,3 +64,57 @@ public class MenuItemComponent :  Microsoft.AspNetCore.Components.ComponentBase
         }
     }
 }
+
+/// <summary>
+/// The page frame: menus, language selector and the page. It cascades itself, so pages and menus
+/// can share the current user ids, and it writes the NorbeNor system settings to the session's
+/// "systemSettings" before any page is shown.
+/// </summary>
+public partial class MainLayout
+{
+    [Microsoft.AspNetCore.Components.Inject] private HttpClient Http { get; set; } = null!;
+    [Microsoft.AspNetCore.Components.Inject] private ISessionStorageService SessionStorage { get; set; } = null!;
+    [Microsoft.AspNetCore.Components.Inject] private Microsoft.AspNetCore.Components.NavigationManager NavigationManager { get; set; } = null!;
+
+    private bool _loading = true;
+
+    /// <summary>
+    /// The public account id the page is showing, or empty.
+    /// </summary>
+    public string? CurrentUserId { get; set; }
+
+    /// <summary>
+    /// The staff user id the page is showing, or empty.
+    /// </summary>
+    public string? CurrentInternalUserId { get; set; }
+
+    protected override async Task OnInitializedAsync()
+    {
+        var systemSettings = await Http.GetFromJsonAsyncSafe<NorbeNor.Domain.Models.SystemSettings>("/api/system-setting/get-norbenor", null, nameof(OnInitializedAsync));
+        await SessionStorage.SetItemAsync("systemSettings", systemSettings ?? new NorbeNor.Domain.Models.SystemSettings());
+        _loading = false;
+    }
+
+    /// <summary>
+    /// Whether the signed-in public account is the one the page shows; a page showing no account
+    /// passes. On a mismatch the browser is sent to the access-denied page.
+    /// </summary>
+    public async Task<bool> AuthenticatedUserIdMatches()
+    {
+        if (string.IsNullOrEmpty(CurrentUserId))
+            return true;
+
+        var authenticatedUserId = await SessionStorage.GetItemAsync<int?>("authenticatedUserId");
+        if (authenticatedUserId?.ToString() == CurrentUserId)
+            return true;
+
+        NavigationManager.NavigateTo("/accessdenied");
+        return false;
+    }
+
+    /// <summary>
+    /// A stored UTC time in the browser's time zone.
+    /// </summary>
+    public DateTime? ConvertDate(DateTime? value) =>
+        value is null ? null : TimeZoneInfo.ConvertTimeFromUtc(DateTime.SpecifyKind(value.Value, DateTimeKind.Utc), TimeZoneInfo.Local);
+}

@@ -5,9 +5,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Localization;
 using MudBlazor;
 using System.Net.Http.Json;
-using NorbeNor.Infrastructure.Helpers;
 using NorbeNor.Infrastructure.Models.SystemManagement;
-using NorbeNor.Shared.Models;
 
 namespace NorbeNor.Client.Shared
 {

@@ -32,6 +32,8 @@ public class PublicAccountService(SysMgmtContext dbContext, NorbeNorContext norb
             var ret = new PublicAccount
             {
                 PublicAccountId = resp.data!.publicAccountId,
+                FkPublicAccountAccountOrgId = resp.data.accountOrgId ?? 0,
+                FkPublicAccountRegistrantId = resp.data.registrantId ?? 0,
                 FirstName = resp.data.firstName,
                 LastName = resp.data.lastName,
                 Login = resp.data.login

@@ -10,7 +10,6 @@ using System.Net.Http.Json;
 using NorbeNor.Client.Components;
 using NorbeNor.Domain.Entities;
 using NorbeNor.Domain.Models;
-using static NorbeNor.Shared.Constants;
 
 namespace NorbeNor.Client.Pages.InternalUsers;
 

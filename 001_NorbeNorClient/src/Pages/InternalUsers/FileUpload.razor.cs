@@ -389,14 +389,12 @@ namespace NorbeNor.Client.Pages.InternalUsers
                         paperBuilder.OpenComponent<MudFileUpload<IBrowserFile>>(6);
                         paperBuilder.AddComponentParameter(7, "FilesChanged", EventCallback.Factory.Create<IBrowserFile>(this, UploadFile));
                         paperBuilder.AddComponentParameter(8, "Disabled", _uploadDisabled);
-                        paperBuilder.AddComponentParameter(9, "ButtonTemplate", (RenderFragment<FileUploadButtonTemplateContext<IBrowserFile>>)(context => templateBuilder =>
+                        paperBuilder.AddComponentParameter(9, "ActivatorContent", (RenderFragment)(templateBuilder =>
                         {
                             templateBuilder.OpenComponent<MudButton>(0);
-                            templateBuilder.AddComponentParameter(1, "HtmlTag", "label");
                             templateBuilder.AddComponentParameter(2, "Variant", Variant.Filled);
                             templateBuilder.AddComponentParameter(3, "Color", Color.Primary);
                             templateBuilder.AddComponentParameter(4, "StartIcon", CloudUploadIcon);
-                            templateBuilder.AddComponentParameter(5, "for", context.Id);
                             templateBuilder.AddComponentParameter(6, "ChildContent", (RenderFragment)(buttonBuilder => buttonBuilder.AddContent(0, (string)Loc["UploadFile"])));
                             templateBuilder.CloseComponent();
                         }));
