@@ -160,6 +160,28 @@ public class ApiTests(ServerFactory server)
     }
 
     [Fact]
+    public async Task SubscriptionsAreAddedThenUpdatedForTheSubscriber()
+    {
+        var subscriber = (await client.GetFromJsonAsync<Subscriber>("/api/subscriber/get-by-reg-id/5001"))!;
+        var types = (await client.GetFromJsonAsync<List<NotificationType>>("/api/notification-type/get-all"))!;
+        var type = types.Single(t => t.InternalName == DatabaseValues.AlertTriggerNotificationTypeInternalName);
+        var existing = (await client.GetFromJsonAsync<List<Subscription>>($"/api/subscription/get-by-subscriber-id/{subscriber.SubscriberId}"))!
+            .FirstOrDefault(s => s.FkSubscriptionNotificationTypeId == type.NotificationTypeId);
+        if (existing is null)
+            await client.PostAsJsonAsync("/api/subscription/add", new Subscription { FkSubscriptionSubscriberId = subscriber.SubscriberId, FkSubscriptionNotificationTypeId = type.NotificationTypeId, IsSendEmail = true, IsSendText = false });
+
+        var added = (await client.GetFromJsonAsync<List<Subscription>>($"/api/subscription/get-by-subscriber-id/{subscriber.SubscriberId}"))!.Single(s => s.FkSubscriptionNotificationTypeId == type.NotificationTypeId);
+        added.IsSendText = !added.IsSendText;
+        added.IsCallPhone = true;
+        await client.PostAsJsonAsync("/api/subscription/update", added);
+
+        var updated = (await client.GetFromJsonAsync<List<Subscription>>($"/api/subscription/get-by-subscriber-id/{subscriber.SubscriberId}"))!.Single(s => s.FkSubscriptionNotificationTypeId == type.NotificationTypeId);
+        Assert.Equal(added.SubscriptionId, updated.SubscriptionId);
+        Assert.Equal(added.IsSendText, updated.IsSendText);
+        Assert.True(updated.IsCallPhone);
+    }
+
+    [Fact]
     public async Task ResetPasswordLetsTheNewPasswordSignIn()
     {
         const string login = "staff@norbenor.local", seeded = "NorbeNor-Staff1";

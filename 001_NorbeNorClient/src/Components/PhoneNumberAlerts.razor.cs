@@ -98,7 +98,7 @@ public partial class PhoneNumberAlerts
         var code = Random.Shared.Next(1000, 10000);
         var notification = destination(long.Parse(PreferenceSettings.phoneNumber));
         notification.FkNotificationSubscriberId = subscriber.SubscriberId;
-        notification.Message = string.Format(Loc["VerificationCodeMessage"].Value, code);
+        notification.Message = $"{Loc["VerificationCodeMessage"]} {code}";
         var response = await Http.PostAsJsonAsync("api/notification/send", notification);
         if (!response.IsSuccessStatusCode)
         {
