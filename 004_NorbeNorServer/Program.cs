@@ -49,6 +49,8 @@ services.AddHttpClient<TrackingService>(SystemManagementApi);
 
 // The entities reference each other, so a cycle is cut rather than written; the entities' non-nullable
 // navigations are not required of posted bodies.
+services.AddHostedService<NorbeNor.Server.QueuedNotificationSender>();
+
 services.AddControllers(o => o.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true)
     .AddJsonOptions(o => o.JsonSerializerOptions.ReferenceHandler = ReferenceHandler.IgnoreCycles);
 

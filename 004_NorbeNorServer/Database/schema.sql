@@ -246,3 +246,118 @@ CREATE INDEX "IX_subscription_fk_subscription__subscriber_id" ON dbo.subscriptio
 INSERT INTO dbo.notification_type (internal_name, external_name) VALUES
     ('Ballot Status', 'Ballot Status'),
     ('Voter Registration Alerts', 'Voter Registration Alerts');
+
+-- The election that ballot files refer to by its external id.
+INSERT INTO dbo.election (external_election_id, election_name) VALUES ('2026', 'General Election 2026');
+
+-- What the generation functions read of a voter in the system-management tables, which share
+-- this database: his login and his alert settings by their internal names.
+CREATE FUNCTION dbo.voter_alert_settings(p_public_account_id integer)
+RETURNS TABLE (login varchar, language varchar, phone_number bigint, email_on boolean, text_on boolean, call_on boolean)
+LANGUAGE plpgsql STABLE AS $$
+BEGIN
+    RETURN QUERY
+    SELECT pa.login::varchar,
+           max(v.varchar_value) FILTER (WHERE d.internal_name = 'language')::varchar,
+           NULLIF(max(v.varchar_value) FILTER (WHERE d.internal_name = 'phone_number'), '')::bigint,
+           coalesce(bool_or(v.bit_value) FILTER (WHERE d.internal_name = 'email_notifications_enabled'), false),
+           coalesce(bool_or(v.bit_value) FILTER (WHERE d.internal_name = 'text_call_notifications_enabled'), false)
+               AND coalesce(bool_or(v.bit_value) FILTER (WHERE d.internal_name = 'text_notifications_enabled'), false)
+               AND coalesce(bool_or(v.bit_value) FILTER (WHERE d.internal_name = 'text_verified'), false),
+           coalesce(bool_or(v.bit_value) FILTER (WHERE d.internal_name = 'text_call_notifications_enabled'), false)
+               AND coalesce(bool_or(v.bit_value) FILTER (WHERE d.internal_name = 'call_notifications_enabled'), false)
+               AND coalesce(bool_or(v.bit_value) FILTER (WHERE d.internal_name = 'call_verified'), false)
+    FROM public_account pa
+    LEFT JOIN system_public_account_setting v ON v.fk_system_public_account_setting__public_account_id = pa.public_account_id
+    LEFT JOIN public_account_system_setting d ON d.public_account_system_setting_id = v.fk_system_public_account_setting__public_account_system_setting
+    WHERE pa.public_account_id = p_public_account_id
+    GROUP BY pa.login;
+END $$;
+
+-- For every ballot row not yet notified whose voter's subscriber subscribes to ballot status
+-- alerts, and whose ballot status has an enabled template: queues a notification (in the voter's
+-- alerts language, to each channel his subscription and settings allow), links the row to it,
+-- and returns what BallotDataService.GenerateNotificationsAsync reads, in its order.
+CREATE FUNCTION dbo.tsk_ins_notification__generate_from_ballot_data()
+RETURNS TABLE (notification_id integer, subscriber_id integer, election_id integer, notification_template_id integer, ballot_status_id integer, external_ballot_id varchar, message varchar)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE
+    r record;
+BEGIN
+    FOR r IN
+        SELECT bd.ballot_data_id, s.subscriber_id, bd.fk_ballot_data__election_id AS election_id, t.notification_template_id,
+               bd.fk_ballot_data__ballot_status_id AS ballot_status_id, bd.external_ballot_id, bd.fk_ballot_data__tracking_id AS tracking_id,
+               CASE WHEN v.language = 'es' AND t.template_text_es <> '' THEN t.template_text_es ELSE t.template_text END AS message,
+               CASE WHEN sub.is_send_email AND v.email_on THEN v.login END AS email,
+               CASE WHEN sub.is_send_text AND v.text_on THEN v.phone_number END AS text_number,
+               CASE WHEN sub.is_call_phone AND v.call_on THEN v.phone_number END AS call_number
+        FROM dbo.ballot_data bd
+        JOIN dbo.subscriber s ON s.fk_subscriber_id__public_account_id = bd.fk_ballot_data__public_account_id
+        JOIN dbo.subscription sub ON sub.fk_subscription__subscriber_id = s.subscriber_id
+        JOIN dbo.notification_type nt ON nt.notification_type_id = sub.fk_subscription__notification_type_id AND nt.internal_name = 'Ballot Status'
+        JOIN LATERAL (SELECT * FROM dbo.notification_template tt
+                      WHERE tt.fk_notification_template__ballot_status_id = bd.fk_ballot_data__ballot_status_id
+                        AND tt.fk_notification_template__notification_type_id = nt.notification_type_id AND tt.is_enabled
+                      ORDER BY tt.notification_template_id LIMIT 1) t ON true
+        CROSS JOIN LATERAL dbo.voter_alert_settings(bd.fk_ballot_data__public_account_id) v
+        WHERE bd.fk_ballot_data__notification_id IS NULL AND (sub.is_send_email OR sub.is_send_text OR sub.is_call_phone)
+    LOOP
+        INSERT INTO dbo.notification (fk_notification__subscriber_id, fk_notification__election_id, fk_notification__notification_template_id,
+            fk_notification__ballot_status_id, fk_notification__tracking_id, external_ballot_id, message, datetime_queued,
+            email_destination, text_destination, call_destination)
+        VALUES (r.subscriber_id, r.election_id, r.notification_template_id, r.ballot_status_id, r.tracking_id, r.external_ballot_id, r.message,
+            now() AT TIME ZONE 'UTC', r.email, r.text_number, r.call_number)
+        RETURNING notification_id INTO notification_id;
+        UPDATE dbo.ballot_data SET fk_ballot_data__notification_id = notification_id WHERE ballot_data_id = r.ballot_data_id;
+        subscriber_id := r.subscriber_id;
+        election_id := r.election_id;
+        notification_template_id := r.notification_template_id;
+        ballot_status_id := r.ballot_status_id;
+        external_ballot_id := r.external_ballot_id;
+        message := r.message;
+        RETURN NEXT;
+    END LOOP;
+END $$;
+
+-- The same for alert rows: voters whose subscriber subscribes to voter registration alerts and
+-- whose alert trigger has an enabled template; returns what AlertDataService reads, in its order.
+CREATE FUNCTION dbo.tsk_ins_notification__generate_from_alert_data()
+RETURNS TABLE (notification_id integer, subscriber_id integer, alert_trigger_id integer, notification_template_id integer, message varchar, external_unique_identifier varchar)
+LANGUAGE plpgsql AS $$
+#variable_conflict use_column
+DECLARE
+    r record;
+BEGIN
+    FOR r IN
+        SELECT ad.alert_data_id, s.subscriber_id, ad.fk_alert_data__alert_trigger_id AS alert_trigger_id, t.notification_template_id,
+               ad.external_unique_identifier, ad.fk_alert_data__tracking_id AS tracking_id,
+               CASE WHEN v.language = 'es' AND t.template_text_es <> '' THEN t.template_text_es ELSE t.template_text END AS message,
+               CASE WHEN sub.is_send_email AND v.email_on THEN v.login END AS email,
+               CASE WHEN sub.is_send_text AND v.text_on THEN v.phone_number END AS text_number,
+               CASE WHEN sub.is_call_phone AND v.call_on THEN v.phone_number END AS call_number
+        FROM dbo.alert_data ad
+        JOIN dbo.subscriber s ON s.fk_subscriber_id__public_account_id = ad.fk_alert_data__public_account_id
+        JOIN dbo.subscription sub ON sub.fk_subscription__subscriber_id = s.subscriber_id
+        JOIN dbo.notification_type nt ON nt.notification_type_id = sub.fk_subscription__notification_type_id AND nt.internal_name = 'Voter Registration Alerts'
+        JOIN LATERAL (SELECT * FROM dbo.notification_template tt
+                      WHERE tt.fk_notification_template__alert_trigger_id = ad.fk_alert_data__alert_trigger_id
+                        AND tt.fk_notification_template__notification_type_id = nt.notification_type_id AND tt.is_enabled
+                      ORDER BY tt.notification_template_id LIMIT 1) t ON true
+        CROSS JOIN LATERAL dbo.voter_alert_settings(ad.fk_alert_data__public_account_id) v
+        WHERE ad.fk_alert_data__notification_id IS NULL AND (sub.is_send_email OR sub.is_send_text OR sub.is_call_phone)
+    LOOP
+        INSERT INTO dbo.notification (fk_notification__subscriber_id, fk_notification__alert_trigger_id, fk_notification__notification_template_id,
+            fk_notification__tracking_id, external_unique_identifier, message, datetime_queued, email_destination, text_destination, call_destination)
+        VALUES (r.subscriber_id, r.alert_trigger_id, r.notification_template_id, r.tracking_id, r.external_unique_identifier, r.message,
+            now() AT TIME ZONE 'UTC', r.email, r.text_number, r.call_number)
+        RETURNING notification_id INTO notification_id;
+        UPDATE dbo.alert_data SET fk_alert_data__notification_id = notification_id WHERE alert_data_id = r.alert_data_id;
+        subscriber_id := r.subscriber_id;
+        alert_trigger_id := r.alert_trigger_id;
+        notification_template_id := r.notification_template_id;
+        message := r.message;
+        external_unique_identifier := r.external_unique_identifier;
+        RETURN NEXT;
+    END LOOP;
+END $$;

@@ -145,13 +145,13 @@ namespace NorbeNor.Client.Pages.InternalUsers
 
         private async Task LoadGridData(Action? preAction = null)
         {
-            // The grid is always loaded for a chosen type; callers set the selection in the
-            // pre-action before this point is reached.
-            Debug.Assert(_selectedFileType != null);
             _loading = true;
             // The pre-action runs after the loading flag is set and before the request, so the new
             // selection or the closed modal is in place when the type name is read.
             preAction?.Invoke();
+            // The grid is always loaded for a chosen type; callers set the selection in the
+            // pre-action before this point is reached.
+            Debug.Assert(_selectedFileType != null);
             // Reads imports for the selected type only; a failed or empty response becomes an
             // empty list so the grid falls back to the "no results" text rather than failing on
             // null.
