@@ -2,7 +2,12 @@
 // that /api/notification/dashboard gives for the chosen days and organization (-1 for all).
 (function () {
     const colors = ['#44459a', '#a7ba27', '#6264ff', '#e07b39'];
-    const channels = ['Email', 'Text', 'Call'];
+    // Labels in the interface language, which UiCultureInfoService keeps in local storage.
+    const labels = {
+        en: { channels: ['Email', 'Text', 'Call'], sent: d => `Notifications sent (last ${d} days)`, delivered: 'Messages delivered', failed: 'Messages failed', languages: 'Subscribers by language' },
+        es: { channels: ['Correo', 'Texto', 'Llamada'], sent: d => `Notificaciones enviadas (últimos ${d} días)`, delivered: 'Mensajes entregados', failed: 'Mensajes fallidos', languages: 'Suscriptores por idioma' }
+    };
+    const channels = ['email', 'text', 'call'];
 
     function drawBars(canvasId, title, labels, values) {
         const canvas = document.getElementById(canvasId);
@@ -32,12 +37,13 @@
         const response = await fetch(`api/notification/dashboard?forLastDays=${days}&accountOrgId=${accountOrgId}`);
         if (!response.ok) return;
         const counts = await response.json();
-        const byChannel = set => channels.map(c => set[c.toLowerCase()] || 0);
-        drawBars('notificationsChart', `Notifications sent (last ${days} days)`, channels, byChannel(counts.sent));
-        drawBars('messageDeliveryChart', 'Messages delivered', channels, byChannel(counts.delivered));
-        drawBars('messageFailureChart', 'Messages failed', channels, byChannel(counts.failed));
+        const text = labels[(JSON.parse(localStorage.getItem('culture')) || 'en').slice(0, 2)] || labels.en;
+        const byChannel = set => channels.map(c => set[c] || 0);
+        drawBars('notificationsChart', text.sent(days), text.channels, byChannel(counts.sent));
+        drawBars('messageDeliveryChart', text.delivered, text.channels, byChannel(counts.delivered));
+        drawBars('messageFailureChart', text.failed, text.channels, byChannel(counts.failed));
         const languages = Object.keys(counts.languages);
-        drawBars('languagePreferenceChart', 'Subscribers by language', languages, languages.map(l => counts.languages[l]));
+        drawBars('languagePreferenceChart', text.languages, languages, languages.map(l => counts.languages[l]));
     }
 
     // Called after every render of the page; draws once the canvases are there and not yet drawn.
