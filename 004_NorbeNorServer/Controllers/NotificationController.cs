@@ -1,8 +1,8 @@
 using Microsoft.AspNetCore.Mvc;
 using NorbeNor.Domain.Entities;
 using NorbeNor.Domain.Models;
-using NorbeNor.Infrastructure;
 using NorbeNor.Infrastructure.Interfaces;
+using NorbeNor.Shared;
 
 namespace NorbeNor.Server.Controllers;
 
@@ -35,8 +35,7 @@ public class NotificationController(INotificationService notifications) : Contro
         var languages = new Dictionary<string, int>();
         foreach (var account in accounts)
         {
-            var language = (await accountSettings.GetAllWithNamesByPublicAccountIdAsync(account.PublicAccountId))
-                .FirstOrDefault(s => s.InternalName == DatabaseValues.LanguagePublicAccountSystemSettingInternalName)?.VarcharValue;
+            var language = (await accountSettings.GetAllWithNamesByPublicAccountIdAsync(account.PublicAccountId)).SetPreferencesByAccountSettingsList().preferredLanguage;
             language = string.IsNullOrEmpty(language) ? "none" : language;
             languages[language] = languages.GetValueOrDefault(language) + 1;
         }
