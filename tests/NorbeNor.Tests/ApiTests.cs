@@ -99,6 +99,27 @@ public class ApiTests(ServerFactory server)
         Assert.True(stored.IsEmailFailed);
     }
 
+    private record ChannelCounts(int Email, int Text, int Call);
+    private record DashboardCounts(ChannelCounts Sent, ChannelCounts Delivered, ChannelCounts Failed, Dictionary<string, int> Languages);
+
+    [Fact]
+    public async Task DashboardCountsTheSendsOfTheVotersOrganizationOnly()
+    {
+        Task<DashboardCounts?> Counts(int org) => client.GetFromJsonAsync<DashboardCounts>($"/api/notification/dashboard?forLastDays=7&accountOrgId={org}");
+        var (countyBefore, stateBefore) = (await Counts(1), await Counts(2));
+        var subscriber = (await client.GetFromJsonAsync<Subscriber>("/api/subscriber/get-by-pa-id/1"))!;
+
+        await client.PostAsJsonAsync("api/notification/send", new Notification { FkNotificationSubscriberId = subscriber.SubscriberId, Message = "Dashboard", EmailDestination = "voter@norbenor.local", TextDestination = 5555550123 });
+
+        var (county, state) = (await Counts(1), await Counts(2));
+        Assert.Equal(countyBefore!.Sent with { Email = countyBefore.Sent.Email + 1, Text = countyBefore.Sent.Text + 1 }, county!.Sent);
+        Assert.Equal(countyBefore.Failed.Email + 1, county.Failed.Email);
+        Assert.Equal(countyBefore.Delivered, county.Delivered);
+        Assert.Equal(stateBefore!.Sent, state!.Sent);
+        Assert.Equal(1, county.Languages.Values.Sum());
+        Assert.Empty(state.Languages);
+    }
+
     [Fact]
     public async Task PublicAccountIsFoundByLogin()
     {
