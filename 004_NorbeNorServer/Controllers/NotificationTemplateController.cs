@@ -10,9 +10,17 @@ namespace NorbeNor.Server.Controllers;
 [Route("api/notification-template")]
 public class NotificationTemplateController(INotificationTemplateService templates, NotificationTypeService notificationTypes) : ControllerBase
 {
+    /// <summary>
+    /// The templates of one notification type, each with the internal name of its organization.
+    /// </summary>
     [HttpGet("get-all-with-fk")]
-    public Task<List<NotificationTemplateWithFK>> GetAllWithFk(string? notificationTypeInternalName) =>
-        templates.GetAllWithFKAsyncAsync(-1, notificationTypeInternalName);
+    public async Task<List<NotificationTemplateWithFK>> GetAllWithFk(string? notificationTypeInternalName, [FromServices] AccountOrgService accountOrgs)
+    {
+        var orgs = await accountOrgs.GetAllAsync();
+        var list = await templates.GetAllWithFKAsyncAsync(-1, notificationTypeInternalName);
+        list.ForEach(t => t.AccountOrgInternalName = orgs.FirstOrDefault(o => o.AccountOrgId == t.AccountOrgId)?.InternalName);
+        return list;
+    }
 
     [HttpPost("add")]
     public async Task<NotificationTemplate?> Add(NotificationTemplateWithFK template) => await templates.AddAsync(await ToEntityAsync(template));

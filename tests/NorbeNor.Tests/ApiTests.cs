@@ -57,6 +57,7 @@ public class ApiTests(ServerFactory server)
         });
         var added = (await client.GetFromJsonAsync<List<NotificationTemplateWithFK>>(listUrl))!.Single(t => t.Name == name);
         Assert.Equal(DatabaseValues.AlertTriggerNotificationTypeInternalName, added.NotificationTypeInternalName);
+        Assert.Equal("Sample County", added.AccountOrgInternalName);
 
         added.TemplateText = "Your registration is approved.";
         await client.PostAsJsonAsync("api/notification-template/update", added);
