@@ -8,7 +8,7 @@ namespace NorbeNor.Server.Controllers;
 
 [ApiController]
 [Route("api/notification-template")]
-public class NotificationTemplateController(INotificationTemplateService templates, NotificationTypeService notificationTypes) : ControllerBase
+public class NotificationTemplateController(INotificationTemplateService templates, NotificationTypeService notificationTypes, BallotStatusService ballotStatuses) : ControllerBase
 {
     /// <summary>
     /// The templates of one notification type, each with the internal name of its organization.
@@ -23,13 +23,32 @@ public class NotificationTemplateController(INotificationTemplateService templat
     }
 
     [HttpPost("add")]
-    public async Task<NotificationTemplate?> Add(NotificationTemplateWithFK template) => await templates.AddAsync(await ToEntityAsync(template));
+    public async Task<NotificationTemplate?> Add(NotificationTemplateWithFK template)
+    {
+        await SaveStatusOrderAsync(template);
+        return await templates.AddAsync(await ToEntityAsync(template));
+    }
 
     [HttpPost("update")]
-    public async Task<NotificationTemplate?> Update(NotificationTemplateWithFK template) => await templates.UpdateAsync(await ToEntityAsync(template));
+    public async Task<NotificationTemplate?> Update(NotificationTemplateWithFK template)
+    {
+        await SaveStatusOrderAsync(template);
+        return await templates.UpdateAsync(await ToEntityAsync(template));
+    }
 
     [HttpDelete("delete/{id:int}")]
     public Task Delete(int id) => templates.DeleteAsync(id);
+
+    /// <summary>
+    /// A message template's priority is its ballot status's order, so the posted order is stored on that status.
+    /// </summary>
+    private async Task SaveStatusOrderAsync(NotificationTemplateWithFK template)
+    {
+        if (template.BallotStatusId is not int statusId || template.StatusOrder is not int order || await ballotStatuses.GetAsync(statusId) is not { } status)
+            return;
+        status.StatusOrder = order;
+        await ballotStatuses.UpdateAsync(status);
+    }
 
     /// <summary>
     /// The posted template as the entity, its notification type found by internal name; the form's

@@ -48,21 +48,26 @@ public class ApiTests(ServerFactory server)
     [Fact]
     public async Task TemplatesAreAddedUpdatedDeletedAndListedByNotificationType()
     {
-        const string listUrl = "/api/notification-template/get-all-with-fk/?notificationTypeInternalName=" + DatabaseValues.AlertTriggerNotificationTypeInternalName;
-        var name = Unique("Approved");
+        const string listUrl = "/api/notification-template/get-all-with-fk/?notificationTypeInternalName=" + DatabaseValues.BallotStatusNotificationTypeInternalName;
+        var name = Unique("Received");
+        var status = await (await client.PostAsJsonAsync("api/ballot-status/add", new BallotStatus { FkBallotStatusAccountOrgId = 1, InternalStatusName = name, ExternalStatusName = "Received", StatusOrder = 1, IsEnabled = true })).Content.ReadFromJsonAsync<BallotStatus>();
         await client.PostAsJsonAsync("api/notification-template/add", new NotificationTemplateWithFK
         {
-            NotificationTypeInternalName = DatabaseValues.AlertTriggerNotificationTypeInternalName, AccountOrgId = 1, Name = name,
-            TemplateText = "You are registered.", TemplateTextES = "Usted está registrado.", IsEnabled = true
+            NotificationTypeInternalName = DatabaseValues.BallotStatusNotificationTypeInternalName, AccountOrgId = 1, Name = name, BallotStatusId = status!.BallotStatusId,
+            StatusOrder = 111, TemplateText = "Your ballot was received.", TemplateTextES = "Su boleta fue recibida.", IsEnabled = true
         });
         var added = (await client.GetFromJsonAsync<List<NotificationTemplateWithFK>>(listUrl))!.Single(t => t.Name == name);
-        Assert.Equal(DatabaseValues.AlertTriggerNotificationTypeInternalName, added.NotificationTypeInternalName);
+        Assert.Equal(DatabaseValues.BallotStatusNotificationTypeInternalName, added.NotificationTypeInternalName);
         Assert.Equal("Sample County", added.AccountOrgInternalName);
+        Assert.Equal(111, added.StatusOrder);
 
-        added.TemplateText = "Your registration is approved.";
+        added.TemplateText = "Your ballot was received and is being checked.";
+        added.StatusOrder = 211;
         await client.PostAsJsonAsync("api/notification-template/update", added);
-        Assert.Equal("Your registration is approved.", (await client.GetFromJsonAsync<List<NotificationTemplateWithFK>>(listUrl))!.Single(t => t.Name == name).TemplateText);
-        Assert.DoesNotContain((await client.GetFromJsonAsync<List<NotificationTemplateWithFK>>("/api/notification-template/get-all-with-fk/?notificationTypeInternalName=" + DatabaseValues.BallotStatusNotificationTypeInternalName))!, t => t.Name == name);
+        var updated = (await client.GetFromJsonAsync<List<NotificationTemplateWithFK>>(listUrl))!.Single(t => t.Name == name);
+        Assert.Equal("Your ballot was received and is being checked.", updated.TemplateText);
+        Assert.Equal(211, updated.StatusOrder);
+        Assert.DoesNotContain((await client.GetFromJsonAsync<List<NotificationTemplateWithFK>>("/api/notification-template/get-all-with-fk/?notificationTypeInternalName=" + DatabaseValues.AlertTriggerNotificationTypeInternalName))!, t => t.Name == name);
 
         await client.DeleteAsync($"api/notification-template/delete/{added.NotificationTemplateId}");
         Assert.DoesNotContain((await client.GetFromJsonAsync<List<NotificationTemplateWithFK>>(listUrl))!, t => t.Name == name);
