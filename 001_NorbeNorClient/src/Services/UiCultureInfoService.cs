@@ -20,11 +20,11 @@ public class UiCultureInfoService(ILocalStorageService localStorage, NavigationM
         navigationManager.NavigateTo(navigationManager.Uri, forceLoad: true);
     }
 
+    /// <summary>
+    /// Applies the stored culture, or "en" when none is stored, as the selector offers only "en" and "es".
+    /// </summary>
     public static void Apply(string? culture)
     {
-        if (string.IsNullOrEmpty(culture))
-            return;
-
-        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo(culture);
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo(string.IsNullOrEmpty(culture) ? "en" : culture);
     }
 }
