@@ -156,11 +156,11 @@ namespace NorbeNor.Infrastructure.Services
         {
             var endpoint = "/api/links/norbenor/externaluser";
 
-            // This sets a bearer header on the shared HttpClient, so the external user's token
-            // stays on every later request made through this client.
-            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            // The external user's token goes on this request alone, not on the shared HttpClient.
+            using var request = new HttpRequestMessage(HttpMethod.Get, endpoint);
+            request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
 
-            var response = await _httpClient.GetAsync(endpoint);
+            var response = await _httpClient.SendAsync(request);
 
             if (response.IsSuccessStatusCode)
             {
