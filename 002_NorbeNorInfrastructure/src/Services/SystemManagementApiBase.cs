@@ -92,13 +92,14 @@ namespace NorbeNor.Infrastructure.Services
         }
 
         /// <summary>
-        /// The header is set only when no bearer token is present, so a later, different token
-        /// never replaces the first one on this shared client.
+        /// The header is set unless it already holds this bearer token, so a new token replaces an
+        /// expired one on this shared client.
         /// </summary>
         public void AddTokenToClient(string token)
         {
             var alreadyHasToken = this._httpClient.DefaultRequestHeaders.Authorization != null
-                        && this._httpClient.DefaultRequestHeaders.Authorization.Scheme == "Bearer";
+                        && this._httpClient.DefaultRequestHeaders.Authorization.Scheme == "Bearer"
+                        && this._httpClient.DefaultRequestHeaders.Authorization.Parameter == token;
             if (!string.IsNullOrEmpty(token) && !alreadyHasToken)
             {
                 this._httpClient.DefaultRequestHeaders.Authorization =
