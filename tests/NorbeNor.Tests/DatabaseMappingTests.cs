@@ -54,4 +54,18 @@ public class DatabaseMappingTests(ServerFactory server)
         Assert.Equal(status.BallotStatusId, read.BallotStatusId);
         Assert.Equal("Rejected", read.InternalStatusName);
     }
+
+    [Fact]
+    public async Task FileImportKeepsItsValidationErrorMessage()
+    {
+        using var scope = server.Services.CreateScope();
+        var added = await server.Service<IFileImportService>(scope).AddAsync(new FileImport
+        {
+            DataFileType = "file-type-ballot", Filename = "ballots.csv", Filepath = "upload", UploadedBy = "NorbeNor_Manual",
+            UploadedDatetime = DateTime.Now, ValidationErrorMessage = "Line 2: the voter id is missing."
+        });
+
+        using var readScope = server.Services.CreateScope();
+        Assert.Equal("Line 2: the voter id is missing.", (await server.Service<IFileImportService>(readScope).GetAsync(added!.FileImportId))!.ValidationErrorMessage);
+    }
 }

@@ -71,9 +71,9 @@ public class FileImportConfiguration : IEntityTypeConfiguration<FileImport>
         entity.Property(e => e.UploadedDatetime)
             .HasColumnType("datetime")
             .HasColumnName("uploaded_datetime");
-        // Only one character fits in this column; a longer message will not save.
+        // Error messages up to 500 non-Unicode characters, as the other error messages.
         entity.Property(e => e.ValidationErrorMessage)
-            .HasMaxLength(1)
+            .HasMaxLength(500)
             .IsUnicode(false)
             .HasColumnName("validation_error_message");
     }
