@@ -74,7 +74,8 @@ public class NotificationTemplateService : ServiceBase<NotificationTemplate>, IN
     {
         return await DbContext.NotificationTemplate.Join(DbContext.NotificationType,
                     nt => nt.FkNotificationTemplateNotificationTypeId, nty => nty.NotificationTypeId, (nt, nty) => new { nt, nty })
-                .Join(DbContext.BallotStatus, h => h.nt.FkNotificationTemplateBallotStatusId, b => b.BallotStatusId, (h, b) => h.nt)
+                .GroupJoin(DbContext.BallotStatus, h => h.nt.FkNotificationTemplateBallotStatusId, b => b.BallotStatusId, (h, bl) => new { h, bl })
+                .SelectMany(h => h.bl.DefaultIfEmpty(), (h, b) => h.h.nt)
                 .ToListAsync();
 
     }
