@@ -22,8 +22,7 @@ namespace NorbeNor.Infrastructure.Services
             _httpClient = httpClient;
         }
         /// <summary>
-        /// Returns a new, empty setting when the call does not succeed. resp is not null-checked
-        /// here, unlike in the other methods.
+        /// Returns a new, empty setting when the call fails or does not succeed.
         /// </summary>
         public async Task<SystemPublicAccountSetting> GetAsync(int id)
         {
@@ -35,7 +34,7 @@ namespace NorbeNor.Infrastructure.Services
             var resp = await _httpClient.GetFromJsonAsyncSafe<ExternalUserSettingResponse>(path: $"/api/externalusersettings/byid?id={id}", caller: "GetAsync");
 
 
-            if (resp.succeeded)
+            if (resp != null && resp.succeeded && resp.data != null)
             {
                 SystemPublicAccountSetting ss = new()
                 {
@@ -122,8 +121,8 @@ namespace NorbeNor.Infrastructure.Services
         }
 
         /// <summary>
-        /// An empty value leaves the value filter out of the query. The value is added to the query
-        /// string as given, with no encoding.
+        /// An empty value leaves the value filter out of the query. The value is URL-encoded into the
+        /// query string.
         /// </summary>
         public async Task<List<SystemPublicAccountSetting>> GetAllWithNamesByPublicAccountSystemSettingIdAsync(int id, string value = "")
         {
@@ -132,10 +131,10 @@ namespace NorbeNor.Infrastructure.Services
             //add token to client
             AddTokenToClient(token);
 
-            var resp = await _httpClient.GetFromJsonAsyncSafe<ExternalUserSettingsResponse>(path: $"/api/externalusersettings/allbysystemsettingid?id={id}{(value != "" ? "&value=" + value: "")}", caller: "GetAllWithNamesByPublicAccountSystemSettingIdAsync");
+            var resp = await _httpClient.GetFromJsonAsyncSafe<ExternalUserSettingsResponse>(path: $"/api/externalusersettings/allbysystemsettingid?id={id}{(value != "" ? "&value=" + System.Net.WebUtility.UrlEncode(value): "")}", caller: "GetAllWithNamesByPublicAccountSystemSettingIdAsync");
 
 
-            if (resp.succeeded)
+            if (resp != null && resp.succeeded && resp.data != null)
             {
                 List<SystemPublicAccountSetting> ret = new();
 
@@ -182,9 +181,8 @@ namespace NorbeNor.Infrastructure.Services
 
             var resp = await _httpClient.PostAsJsonAsync("/api/externalusersettings/save", body);
 
-            // The body is read whatever the status code. A response that is not JSON throws
-            // instead of returning false.
-            var content = await resp.Content.ReadFromJsonAsync<ApiResponseBase>();
+            // The body is read only on a success status; an error status returns false.
+            var content = resp.IsSuccessStatusCode ? await resp.Content.ReadFromJsonAsync<ApiResponseBase>() : null;
 
             if (content != null && content.succeeded == true)
                 return true;
@@ -215,7 +213,7 @@ namespace NorbeNor.Infrastructure.Services
 
             var resp = await _httpClient.PostAsJsonAsync("/api/externalusersettings/save", body);
 
-            var content = await resp.Content.ReadFromJsonAsync<ApiResponseBase>();
+            var content = resp.IsSuccessStatusCode ? await resp.Content.ReadFromJsonAsync<ApiResponseBase>() : null;
             if (content != null && content.succeeded == true)
                 return true;
             return false;
