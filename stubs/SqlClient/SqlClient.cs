@@ -27,13 +27,18 @@ public sealed class SqlConnection : IDisposable
     public void Dispose() => Connection.Dispose();
 }
 
-public sealed partial class SqlCommand(string commandText, SqlConnection connection)
+public sealed partial class SqlCommand(string commandText, SqlConnection connection) : IDisposable
 {
-    public async Task<SqlDataReader> ExecuteReaderAsync()
+    private NpgsqlCommand? command;
+
+    public async Task<SqlDataReader> ExecuteReaderAsync(CommandBehavior behavior = CommandBehavior.Default)
     {
         var text = FunctionName().IsMatch(commandText) ? $"SELECT * FROM {commandText}()" : commandText;
-        return new SqlDataReader(await new NpgsqlCommand(text, connection.Connection).ExecuteReaderAsync());
+        command = new NpgsqlCommand(text, connection.Connection);
+        return new SqlDataReader(await command.ExecuteReaderAsync(behavior));
     }
+
+    public void Dispose() => command?.Dispose();
 
     [GeneratedRegex(@"^[A-Za-z_][A-Za-z0-9_.]*$")]
     private static partial Regex FunctionName();

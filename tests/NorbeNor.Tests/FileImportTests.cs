@@ -1,7 +1,9 @@
 using System.Net.Http.Json;
 using NorbeNor.Domain.Entities;
 using NorbeNor.Domain.Models;
+using Microsoft.Extensions.DependencyInjection;
 using NorbeNor.Infrastructure;
+using NorbeNor.Infrastructure.Interfaces;
 
 namespace NorbeNor.Tests;
 
@@ -58,5 +60,16 @@ public class FileImportTests(ServerFactory server)
         Assert.False(uploaded!.IsValidFormat);
         Assert.Equal("Line 3: VoterId 'five' is not a valid whole number.", uploaded.FormatErrorMessage);
         Assert.Contains((await client.GetFromJsonAsync<List<FileImport>>("/api/file-import/get-by-type/file-type-alert"))!, f => f.FileImportId == uploaded.FileImportId);
+    }
+
+    [Fact]
+    public async Task GeneratingNotificationsGivesBackItsConnection()
+    {
+        // More runs than PostgreSQL's 100 connections: each run must release the one it opened.
+        for (var run = 0; run < 110; run++)
+        {
+            using var scope = server.Services.CreateScope();
+            await server.Service<IBallotDataService>(scope).GenerateNotificationsAsync();
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.Data;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Data.SqlClient;
 using NorbeNor.Domain.Common;
@@ -17,17 +18,25 @@ public abstract class DataServiceBase<T> : ServiceBase<T> where T : class, IEnti
 
 	protected async Task<SqlDataReader> ExecuteReaderAsync(string storedProcName)
 	{
-		// The reader holds the connection open; the caller must dispose the reader, and the
-		// connection is not tied to it.
+		// The reader holds the connection open and closes it when the caller disposes the reader;
+		// if the command fails, the connection is disposed here.
 		var con = Configuration["NorbeNorConnectionString"] + ";MultipleActiveResultSets=true";
 		SqlConnection sqlConnection = new(con);
 
 		// The command uses the default CommandType, so the procedure name runs as a text batch
 		// holding just that name.
-		SqlCommand command = new(storedProcName, sqlConnection);
+		using SqlCommand command = new(storedProcName, sqlConnection);
 
-		await sqlConnection.OpenAsync();
-		return await command.ExecuteReaderAsync();
+		try
+		{
+			await sqlConnection.OpenAsync();
+			return await command.ExecuteReaderAsync(CommandBehavior.CloseConnection);
+		}
+		catch
+		{
+			sqlConnection.Dispose();
+			throw;
+		}
 	}
 
 	public async Task AddManyAsync(IEnumerable<T> entities)
