@@ -192,12 +192,13 @@ app.MapPost("/api/externalusers/updateemail", async (EmailUpdateBody body, SysMg
     return new EmailUpdateReturn { data = usable, messages = usable ? [] : ["That e-mail address cannot be used."], succeeded = usable };
 });
 
-// Sets the new password of the account whose login is the body's e-mail, stored as a hash.
+// Sets the new password of the account whose login is the body's e-mail, stored as a hash; a
+// refused reset answers with an error status.
 async Task<IResult> ResetPassword<T>(ResetPasswordBody body, SysMgmtContext db, T? account, Action<T, string> setHash) where T : class
 {
     if (string.IsNullOrEmpty(body.NewPassword) || body.NewPassword.Length < 6 || body.NewPassword != body.ConfirmPassword)
-        return Refuse("The new password is missing, too short or not confirmed.");
-    if (account is null) return Refuse("User not found.");
+        return Refuse("The new password is missing, too short or not confirmed.", StatusCodes.Status400BadRequest);
+    if (account is null) return Refuse("User not found.", StatusCodes.Status404NotFound);
     setHash(account, HashPassword(body.NewPassword));
     await db.SaveChangesAsync();
     return Answer(true);

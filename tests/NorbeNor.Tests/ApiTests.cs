@@ -219,6 +219,7 @@ public class ApiTests(ServerFactory server)
 
             Assert.NotNull(await ServerFactory.SignInAsync(login, password));
             Assert.Null(await ServerFactory.SignInAsync(login, seeded));
+            Assert.False((await client.PostAsJsonAsync("/api/reset-password/reset-password-external/", new ResetPasswordBody { Type = 0, Email = "nobody@norbenor.local", NewPassword = password, ConfirmPassword = password })).IsSuccessStatusCode);
         }
         finally
         {

@@ -82,7 +82,7 @@ public class ResetPasswordService : SystemManagementApiBase, IEntity
         var ret = string.Format("{0}/ResetPassword?type=0&id={1}&email={2}",
                                                                                 website,
                                                                                 guid,
-                                                                                HttpUtility.HtmlEncode(email));
+                                                                                HttpUtility.UrlEncode(email));
 
 
         return ret;
@@ -91,12 +91,12 @@ public class ResetPasswordService : SystemManagementApiBase, IEntity
     public async Task ResetPasswordExternalAsync(ResetPasswordBody body)
     {
         AddTokenToClient(await GetSysMgmtApiTokenAsync());
-        await _httpClient.PostAsJsonAsync("/api/externalusers/resetpassword", body);
+        (await _httpClient.PostAsJsonAsync("/api/externalusers/resetpassword", body)).EnsureSuccessStatusCode();
     }
 
     public async Task ResetPasswordInternalAsync(ResetPasswordBody body)
     {
         AddTokenToClient(await GetSysMgmtApiTokenAsync());
-        await _httpClient.PostAsJsonAsync("/api/internalusers/resetpassword", body);
+        (await _httpClient.PostAsJsonAsync("/api/internalusers/resetpassword", body)).EnsureSuccessStatusCode();
     }
 }
