@@ -138,7 +138,7 @@ public class ApiTests(ServerFactory server)
     [Fact]
     public async Task EmailUpdateGoesToTheStandInAndAnEmptyAddressIsRefused()
     {
-        var newLogin = Guid.NewGuid().ToString("N")[..8] + "@norbenor.local";
+        var newLogin = "voter+" + Guid.NewGuid().ToString("N")[..8] + "@norbenor.local";
         try
         {
             var changed = await (await client.PostAsJsonAsync("/api/public-account/update-email", new EmailUpdateBody { id = 1, newEmailAddress = newLogin })).Content.ReadFromJsonAsync<EmailUpdateReturn>();
@@ -146,6 +146,7 @@ public class ApiTests(ServerFactory server)
 
             Assert.True(changed!.succeeded);
             Assert.Equal(newLogin, (await client.GetFromJsonAsync<PublicAccount>("/api/public-account/get/1"))!.Login);
+            Assert.Equal(1, (await client.GetFromJsonAsync<PublicAccount>("/api/public-account/get-by-login/" + Uri.EscapeDataString(newLogin)))!.PublicAccountId);
             Assert.False(empty!.succeeded);
         }
         finally

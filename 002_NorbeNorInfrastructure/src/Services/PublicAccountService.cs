@@ -27,7 +27,7 @@ public class PublicAccountService(SysMgmtContext dbContext, NorbeNorContext norb
         AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
         var resp = await _httpClient.GetFromJsonAsyncSafe<ExternalUserResponse>(url);
-        if (resp.succeeded)
+        if (resp != null && resp.succeeded)
         {
             var ret = new PublicAccount
             {
@@ -57,21 +57,21 @@ public class PublicAccountService(SysMgmtContext dbContext, NorbeNorContext norb
 
     public async Task<PublicAccount> GetByLoginAsync(string login)
     {
-        return await GetExternalUserAsync($"/api/externalusers/bylogin?login={login}");
+        return await GetExternalUserAsync($"/api/externalusers/bylogin?login={Uri.EscapeDataString(login)}");
     }
 
     public async Task<List<PublicAccount>> GetAllAsync(params int?[] voterIds)
     {
         //Convert ids array to comma separated string
         var str = "";
-        foreach (int i in voterIds)
+        foreach (int i in voterIds.OfType<int>())
             str = str + i.ToString() + ",";
-        str = str.Substring(0, str.Length - 1);
+        str = str.TrimEnd(',');
 
         _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", await GetSysMgmtApiTokenAsync() ?? string.Empty);
         var resp = await _httpClient.GetFromJsonAsyncSafe<ExternalUsersResponse>($"/api/externalusers/byvoterids?ids={str}");
 
-        if (resp.succeeded)
+        if (resp != null && resp.succeeded)
         {
             var ret = new List<PublicAccount>();
             foreach (var i in resp.data)
@@ -136,6 +136,7 @@ public class PublicAccountService(SysMgmtContext dbContext, NorbeNorContext norb
                                               .AsEnumerable();
 
         var join = pubs2.Join(subs, a => a.PublicAccountId, b => b.FkSubscriberIdPublicAccountId, (a, b) => a)
+                       .Skip((page - 1) * pageSize).Take(pageSize)
                        .AsEnumerable();
 
         Console.WriteLine($"Subs End: {DateTime.UtcNow:yyyy-MM-dd HH:mm:ss.fff}");
