@@ -34,9 +34,8 @@ namespace NorbeNor.Infrastructure.Services
             // is made.
             AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
-            // The login is appended as-is with no URL encoding, so characters such as '&' or '#'
-            // change the query sent.
-            string endpoint = "/api/internalusers/bylogin?login=" + login;
+            // The login is URL-encoded, so characters such as '+', '&' or '#' reach the API as typed.
+            string endpoint = "/api/internalusers/bylogin?login=" + Uri.EscapeDataString(login);
 
             HttpResponseMessage response = await _httpClient.GetAsync(endpoint);
 
