@@ -47,8 +47,8 @@ namespace NorbeNor.Infrastructure.Services
                     InternalName = resp.data.internalName,
                     ExternalName = resp.data.externalName,
                     FkSystemSettingSystemId = resp.data.systemId,
-                    IntValue = resp.data.dataType == (int)DataTypes.Int ? int.Parse(resp.data.value) : null,
-                    BitValue = resp.data.dataType == (int)DataTypes.Bit ? bool.Parse(resp.data.value) : false,
+                    IntValue = resp.data.dataType == (int)DataTypes.Int && !string.IsNullOrEmpty(resp.data.value) ? int.Parse(resp.data.value) : null,
+                    BitValue = resp.data.dataType == (int)DataTypes.Bit && !string.IsNullOrEmpty(resp.data.value) ? bool.Parse(resp.data.value) : false,
                     VarcharValue = resp.data.dataType == (int)DataTypes.Bit || resp.data.dataType == (int)DataTypes.Int ? null: resp.data.value,
                     IsSettingEnabled = resp.data.isEnabled
                 };
@@ -88,8 +88,8 @@ namespace NorbeNor.Infrastructure.Services
                         InternalName = s.internalName,
                         ExternalName = s.externalName,
                         FkSystemSettingSystemId = s.systemId,
-                        IntValue = s.dataType == (int)DataTypes.Int ? int.Parse(s.value) : null,
-                        BitValue = s.dataType == (int)DataTypes.Bit ? bool.Parse(s.value) : false,
+                        IntValue = s.dataType == (int)DataTypes.Int && !string.IsNullOrEmpty(s.value) ? int.Parse(s.value) : null,
+                        BitValue = s.dataType == (int)DataTypes.Bit && !string.IsNullOrEmpty(s.value) ? bool.Parse(s.value) : false,
                         VarcharValue = s.dataType == (int)DataTypes.Bit || s.dataType == (int)DataTypes.Int ? null : s.value,
                         IsSettingEnabled = s.isEnabled
                     };
