@@ -213,11 +213,18 @@ namespace NorbeNor.Infrastructure.Services
                         (x.DatetimeScheduledSend == null || x.DatetimeScheduledSend < DateTime.UtcNow))
                     .ToListAsync();
 
-                // Sends run one at a time; an exception stops the loop, leaving the rest for the
-                // next run because their DatetimeSent is still null.
+                // Sends run one at a time; an exception is logged and the loop goes on, leaving
+                // that notification for the next run because its DatetimeSent is still null.
                 foreach (var notification in notificationsToSend)
                 {
-                    await SendAsync(notification, strategy);
+                    try
+                    {
+                        await SendAsync(notification, strategy);
+                    }
+                    catch (Exception e)
+                    {
+                        _logger.LogError(e, "Error occurred when attempting to send queued notification {NotificationId}.", notification.NotificationId);
+                    }
                 }
             }
             catch (Exception e)
