@@ -32,9 +32,10 @@ namespace NorbeNor.Infrastructure.Services
         public async Task<List<Notification>> GetAllAsync(int forLastDays, int? accountOrgId = null)
         {
             // The window counts today as one day, e.g. forLastDays 7 keeps items sent from six
-            // days before today's midnight onward; only sent notifications are included.
+            // days before today's UTC midnight onward, as send times are UTC; only sent
+            // notifications are included.
             var allNotifications = await DbContext.Notification
-                .Where(x => x.DatetimeSent != null && x.DatetimeSent >= DateTime.Today.AddDays(-forLastDays + 1))
+                .Where(x => x.DatetimeSent != null && x.DatetimeSent >= DateTime.UtcNow.Date.AddDays(-forLastDays + 1))
                 .ToListAsync();
 
             if (accountOrgId != null)
