@@ -63,7 +63,10 @@ namespace NorbeNor.Infrastructure.Services
                 return true;
 
             var timeZoneNow = TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, timeZoneInfo);
-            return timeZoneNow.TimeOfDay.Ticks >= startTimeOnly.Ticks && timeZoneNow.TimeOfDay.Ticks <= endTimeOnly.Ticks;
+            // A window whose end is before its start runs across midnight.
+            return startTimeOnly <= endTimeOnly
+                ? timeZoneNow.TimeOfDay.Ticks >= startTimeOnly.Ticks && timeZoneNow.TimeOfDay.Ticks <= endTimeOnly.Ticks
+                : timeZoneNow.TimeOfDay.Ticks >= startTimeOnly.Ticks || timeZoneNow.TimeOfDay.Ticks <= endTimeOnly.Ticks;
         }
     }
 }
