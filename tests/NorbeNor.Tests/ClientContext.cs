@@ -12,13 +12,14 @@ namespace NorbeNor.Tests;
 
 /// <summary>
 /// A bUnit context with the client's services as Program.cs registers them; the browser's
-/// sessionStorage is a dictionary and the server's answers come from a handler.
+/// sessionStorage is a dictionary and the server's answers come from a handler, where null stands
+/// for a request the server refuses.
 /// </summary>
 public class ClientContext : BunitContext
 {
     public List<HttpRequestMessage> Requests { get; } = [];
 
-    public ClientContext(Func<HttpRequestMessage, string>? answer = null)
+    public ClientContext(Func<HttpRequestMessage, string?>? answer = null)
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddScoped(_ => new HttpClient(new Handler(this, answer ?? (_ => "{}"))) { BaseAddress = new Uri("http://localhost/") });
@@ -62,12 +63,14 @@ public class ClientContext : BunitContext
         }
     }
 
-    private class Handler(ClientContext context, Func<HttpRequestMessage, string> answer) : HttpMessageHandler
+    private class Handler(ClientContext context, Func<HttpRequestMessage, string?> answer) : HttpMessageHandler
     {
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             context.Requests.Add(request);
-            return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(answer(request), Encoding.UTF8, "application/json") });
+            return Task.FromResult(answer(request) is { } body
+                ? new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(body, Encoding.UTF8, "application/json") }
+                : new HttpResponseMessage(HttpStatusCode.InternalServerError));
         }
     }
 }

@@ -208,16 +208,17 @@ public partial class BallotStatuses : EditableEntityComponentBase<BallotStatusWi
             // included only while the show-disabled filter is on.
             var BSEntities = Entities.Where(c => (ShowDisabledFilter || c.IsEnabled) && c.FkBallotStatusAccountOrgId == selectedOrgId);
 
-            // A name left unchanged since the edit form opened stays empty here, so editing other
-            // fields of an entry does not match the entry against itself.
-            if ((selectedStatusNameId != editOrigSelectedStatusNameId) && (selectedStatusNameId > 0))
+            // While neither name nor reason has changed since the edit form opened, both stay
+            // empty, so editing other fields of an entry does not match the entry against itself.
+            // Once either has changed, both are compared, the unchanged one too.
+            var nameOrReasonChanged = (selectedStatusNameId != editOrigSelectedStatusNameId) || (selectedStatusReasonId != editOrigSelectedStatusReasonId);
+            if (nameOrReasonChanged && (selectedStatusNameId > 0))
             {
                 var tempSelectedValue = allBSSystemValues.Where(x => (x.SystemValueId == selectedStatusNameId)).FirstOrDefault();
                 selStatName = GetSystemValueAsString(tempSelectedValue);
             }
-            // The reason is handled the same way: an unchanged reason or the -1 placeholder leaves
-            // it empty.
-            if ((selectedStatusReasonId != editOrigSelectedStatusReasonId) && (selectedStatusReasonId > 0))
+            // The -1 reason placeholder leaves the reason empty.
+            if (nameOrReasonChanged && (selectedStatusReasonId > 0))
             {
                 var tempSelectedSubValue = allBSSubSystemValues.Where(x => (x.SystemValueId == selectedStatusReasonId)).FirstOrDefault();
                 selStatReason = GetSystemValueAsString(tempSelectedSubValue);
@@ -226,8 +227,7 @@ public partial class BallotStatuses : EditableEntityComponentBase<BallotStatusWi
             Console.WriteLine(selStatName);
             Console.WriteLine(selStatReason);
 
-            // A row matches only when both name and reason equal the computed strings, so an
-            // unchanged field is compared as an empty string.
+            // A row matches only when both name and reason equal the computed strings.
             var selectedEntities = BSEntities.Where(c => (c.FkBallotStatusAccountOrgId == selectedOrgId && c.InternalStatusName == selStatName && c.InternalStatusReason == selStatReason)).ToList();
             if (selectedEntities.Count > 0)
             {               
