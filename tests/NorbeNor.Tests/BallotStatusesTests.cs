@@ -1,5 +1,6 @@
 using System.Globalization;
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 using NorbeNor.Client.Pages.InternalUsers;
 
@@ -49,5 +50,18 @@ public class BallotStatusesTests
 
         Assert.Contains("This status name and reason are already entered.", page.Markup);
         Assert.DoesNotContain(client.Requests, r => r.RequestUri!.AbsolutePath == "/api/ballot-status/update");
+    }
+
+    [Fact]
+    public async Task ARefusedSaveKeepsTheDialogOpenAndSaysSo()
+    {
+        var (client, page) = await EditArrivedLateAsync(refuseSaves: true);
+        await using var _ = client;
+
+        await page.FindAll("button").Single(b => b.TextContent.Contains("Submit")).ClickAsync(new());
+
+        Assert.Contains(client.Requests, r => r.RequestUri!.AbsolutePath == "/api/ballot-status/update");
+        Assert.Contains("Edit Ballot Status", page.Markup);
+        Assert.Contains(client.Services.GetRequiredService<ISnackbar>().ShownSnackbars, s => s.Message == "Something went wrong. Please try again.");
     }
 }

@@ -76,10 +76,15 @@ public abstract class EditableEntityComponentBase<TEntity> : AccountOrgHostCompo
             {
                 object entityToSave = GetObjectForEditSubmit();
                 string postUrl = IsCreate ? "add" : "update";
-                // The response status is not checked, so the list is reloaded and the dialog
-                // closed even if the server rejected the save.
-                await HttpClient.PostAsJsonAsync($"api/{RootApiPath}/{postUrl}", entityToSave);
+                // The list is reloaded after every post, so it shows what the server holds; a save
+                // the server refuses keeps the dialog open with its input and says so.
+                var response = await HttpClient.PostAsJsonAsync($"api/{RootApiPath}/{postUrl}", entityToSave);
                 await RefreshEntities();
+                if (!response.IsSuccessStatusCode)
+                {
+                    Snackbar.Add(SharedLoc["SomethingWentWrong"], Severity.Error);
+                    return;
+                }
                 IsEditModalVisible = false;
                 ResetEditFields();
             }
@@ -128,9 +133,14 @@ public abstract class EditableEntityComponentBase<TEntity> : AccountOrgHostCompo
         try
         {
             // IdForDelete is not cleared after a successful delete; it stays set until cancel or
-            // ResetEditFields.
-            await HttpClient.DeleteAsync($"api/{RootApiPath}/delete/{IdForDelete}");
+            // ResetEditFields. A delete the server refuses keeps the dialog open and says so.
+            var response = await HttpClient.DeleteAsync($"api/{RootApiPath}/delete/{IdForDelete}");
             await RefreshEntities();
+            if (!response.IsSuccessStatusCode)
+            {
+                Snackbar.Add(SharedLoc["SomethingWentWrong"], Severity.Error);
+                return;
+            }
             DeleteModalVisible = false;
         }
         catch (Exception ex)

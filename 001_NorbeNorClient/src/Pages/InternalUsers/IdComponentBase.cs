@@ -1,6 +1,7 @@
 using Blazored.SessionStorage;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Localization;
+using MudBlazor;
 using System.Net.Http.Json;
 using NorbeNor.Client.Shared;
 using NorbeNor.Domain.Models;
@@ -18,4 +19,5 @@ public abstract class IdComponentBase : ComponentBase
     [Inject] protected ISessionStorageService SessionStorage { get; set; } = null!;
     [Inject] public HttpClient HttpClient { get; set; } = null!;
     [Inject] protected TokenService TokenService { get; set; } = null!;
+    [Inject] protected ISnackbar Snackbar { get; set; } = null!;
 }
