@@ -96,13 +96,14 @@ public abstract class AccountOrgHostComponentBase : IdComponentBase
             // LoadData runs on both branches, so derived pages must cope with an empty
             // InternalAccount.
             await LoadData();
-            // If anything above throws, the exception is only written to the console and IsLoading
-            // stays true.
+            // If anything above throws, IsLoading stays true, as the page's data is incomplete, and
+            // the user is told that loading failed.
             IsLoading = false;
         }
         catch (Exception ex)
         {
             Console.WriteLine(ex);
+            Snackbar.Add(SharedLoc["SomethingWentWrong"], Severity.Error);
         }
     }
 

@@ -39,6 +39,7 @@ public partial class SubscriberAlerts: IdComponentBase
         catch (Exception ex)
         {
             Console.WriteLine("ON INIT: " + ex);
+            Snackbar.Add(SharedLoc["SomethingWentWrong"], MudBlazor.Severity.Error);
         }
         finally
         {
