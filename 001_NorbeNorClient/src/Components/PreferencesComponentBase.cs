@@ -37,6 +37,9 @@ namespace NorbeNor.Client.Components
         [Inject]
         protected IDialogService DialogService { get; set; } = null!;
 
+        [Inject]
+        protected ISnackbar Snackbar { get; set; } = null!;
+
         [Parameter]
         public int Id { get; set; }
 
@@ -237,20 +240,21 @@ namespace NorbeNor.Client.Components
             }
 
             // Account settings are posted before the subscriptions and regardless of how the
-            // subscription posts turn out.
-            await Http.PostAsJsonAsync($"/api/systempublicaccountsetting/save-prefs/{Id}", AccountSettings);
+            // subscription posts turn out; a post the server refuses makes the save report failure.
+            var saved = (await Http.PostAsJsonAsync($"/api/systempublicaccountsetting/save-prefs/{Id}", AccountSettings)).IsSuccessStatusCode;
 
-            // A channel that is switched off globally also clears that channel on every
-            // subscription, so per-type flags cannot outlive the master toggle.
+            // A channel that is switched off globally, or by turning phone notifications off, also
+            // clears that channel on every subscription, so per-type flags cannot outlive the master
+            // toggle.
             foreach (var subscription in Subscriptions)
             {
                 if (!PreferenceSettings!.emailNotification)
                     subscription.IsSendEmail = false;
 
-                if (!PreferenceSettings.textNotification)
+                if (!PreferenceSettings.textNotification || !PreferenceSettings.phoneNotification)
                     subscription.IsSendText = false;
 
-                if (!PreferenceSettings.callNotification)
+                if (!PreferenceSettings.callNotification || !PreferenceSettings.phoneNotification)
                     subscription.IsCallPhone = false;
 
                 // A tracking id from the internal account in session storage takes precedence.
@@ -276,11 +280,11 @@ namespace NorbeNor.Client.Components
                 // are never created.
                 if(subscription is not null && subscription.SubscriptionId != 0 && subscription.SubscriptionId > 0)
                 {
-                    await Http.PostAsJsonAsync("/api/subscription/update", subscription);
+                    saved &= (await Http.PostAsJsonAsync("/api/subscription/update", subscription)).IsSuccessStatusCode;
                 }
                 else if((subscription?.IsSendEmail ?? false) || (subscription?.IsSendText ?? false) || (subscription?.IsCallPhone ?? false))
                 {
-                    await Http.PostAsJsonAsync("/api/subscription/add", subscription);
+                    saved &= (await Http.PostAsJsonAsync("/api/subscription/add", subscription)).IsSuccessStatusCode;
                 }                  
             }
 
@@ -288,7 +292,9 @@ namespace NorbeNor.Client.Components
             // instead of adding duplicates.
             Subscriptions = await GetSubscriptions(NotificationTypes!);
 
-            return true;
+            if (!saved)
+                Snackbar.Add(SharedLoc["SomethingWentWrong"], Severity.Error);
+            return saved;
         }
 
         private async Task<DialogResult?> OpenCancelDialog()

@@ -123,14 +123,12 @@ namespace NorbeNor.Client.Components
             
         }
         /// <summary>
-        /// The confirmation is shown only after SaveSettings completes. If the save throws, the
-        /// flag stays false and no confirmation appears.
+        /// The confirmation is shown only after SaveSettings completes. If the save fails or
+        /// throws, the flag stays false and no confirmation appears.
         /// </summary>
         public async Task HandlePreferencesFinishClick(MouseEventArgs e)
         {
-            await SaveSettings();
-
-            _changesSavedModalVisible = true;
+            _changesSavedModalVisible = await SaveSettings();
         }
 
         /// <summary>
