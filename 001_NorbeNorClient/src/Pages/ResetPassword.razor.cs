@@ -31,6 +31,9 @@ public partial class ResetPassword : ComponentBase
     [Inject]
     private HttpClient httpClient { get; set; }
 
+    [Inject]
+    private ISnackbar Snackbar { get; set; } = null!;
+
     private bool _loading = true;
     private bool _resettingPw = false;
     private bool _resetPasswordResultModalVisible = false;
@@ -85,13 +88,11 @@ public partial class ResetPassword : ComponentBase
                 {
                     case 0:
                         publicAccount.PasswordHash = HashPassword(model.NewPassword);
-                        await httpClient.PostAsJsonAsync("/api/reset-password/reset-password-external/", model);
-                        _resetPasswordResultModalVisible = true;
+                        _resetPasswordResultModalVisible = ReportReset(await httpClient.PostAsJsonAsync("/api/reset-password/reset-password-external/", model));
                         break;
                     case 1:
                         internalAccount.PasswordHash = HashPassword(model.NewPassword);
-                        await httpClient.PostAsJsonAsync("/api/reset-password/reset-password-internal/", model);
-                        _resetPasswordResultModalVisible = true;
+                        _resetPasswordResultModalVisible = ReportReset(await httpClient.PostAsJsonAsync("/api/reset-password/reset-password-internal/", model));
                         break;
                     default:
                         break;
@@ -109,6 +110,16 @@ public partial class ResetPassword : ComponentBase
             _resettingPw = false;
         }
 
+    }
+
+    /// <summary>
+    /// True when the server reset the password; a refused reset is said so and shows no success.
+    /// </summary>
+    private bool ReportReset(HttpResponseMessage response)
+    {
+        if (!response.IsSuccessStatusCode)
+            Snackbar.Add(SharedLoc["SomethingWentWrong"], Severity.Error);
+        return response.IsSuccessStatusCode;
     }
 
     private string ValidateNewPassword(string newPassword)
