@@ -60,7 +60,7 @@ namespace NorbeNor.Client.Components
        
             pubAcct = await Http.GetFromJsonAsyncSafe<PublicAccount>($"/api/public-account/get/{Id}", null, "OnInitializedAsync") ?? new();
 
-            // Timestamps are converted to local time in place, once, right after loading.
+            // Timestamps are converted to local time in place, once, right after each load.
             // Converting the same object again would shift the times twice.
             await AdjustToLocalTime(subscriber);
 
@@ -126,6 +126,8 @@ namespace NorbeNor.Client.Components
             var notification = await Http.GetFromJsonAsyncSafe<Notification>($"api/notification/get/{notificationId}", null, "HandleResendClick");
                 
             Debug.Assert(notification != null);
+            if (notification == null)
+                return;
             // The tracking id on the new alert comes from the internal account kept in session
             // storage.
             var _internalAccount = await SessionStorage.GetItemAsync<InternalAccountWithAccountOrg?>("internalAccount");
@@ -306,8 +308,9 @@ namespace NorbeNor.Client.Components
                     _resendCloseShow = true;
                 }
             }
-            // refresh the subscriber object for notifications correctly
+            // refresh the subscriber object for notifications correctly, its times in local time as on the first load
             subscriber = await Http.GetFromJsonAsyncSafe<Subscriber>($"/api/subscriber/get-by-pa-id/{Id}", null, "HandleResendSubmitClick") ?? new();
+            await AdjustToLocalTime(subscriber);
         }
 
         /// <summary>
