@@ -26,9 +26,10 @@ public partial class AlertTypes
     
     public void Dispose()
     {
-        // Unhooks the settings handler so settings that outlive this component do not keep it
-        // alive; the subscription handlers added at init are not removed here.
+        // Unhooks the settings and subscription handlers so settings and subscriptions that
+        // outlive this component do not keep it alive.
         PreferenceSettings.PropertyChanged -= UpdateStateHasChanged;
+        Subscriptions.ForEach(x => x.PropertyChanged -= UpdateStateHasChanged);
         GC.SuppressFinalize(this);
     }
 

@@ -11,7 +11,7 @@ namespace NorbeNor.Client.Components
     /// Modal that collects the code heard on a phone call; all state lives on Host.Properties, so
     /// this dialog only reads and writes through it.
     /// </summary>
-    public class PhoneVerifyModalDialog : ComponentBase
+    public class PhoneVerifyModalDialog : ComponentBase, IDisposable
     {
         [CascadingParameter] MudDialogInstance MudDialog { get; set; } = null!;
         [Parameter] public NorbeNor.Domain.Models.PreferenceSettings PreferenceSettings { get; set; } = null!;
@@ -99,11 +99,14 @@ namespace NorbeNor.Client.Components
         protected override Task OnInitializedAsync()
         {
             // Host changes the message and close flag outside this component, so every property
-            // change forces a re-render here. The handler is never removed, so it keeps firing for
-            // as long as Properties lives.
-            Host.Properties.PropertyChanged += (_, _) => StateHasChanged();
+            // change forces a re-render here, until Dispose removes the handler.
+            Host.Properties.PropertyChanged += PropertiesChanged;
             return base.OnInitializedAsync();
         }
+
+        private void PropertiesChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e) => StateHasChanged();
+
+        public void Dispose() => Host.Properties.PropertyChanged -= PropertiesChanged;
 
         private async Task Submit()
         {

@@ -11,7 +11,7 @@ namespace NorbeNor.Client.Components
     /// Modal that collects a code sent by text message; mirrors the phone dialog but uses the Text
     /// properties on Host.
     /// </summary>
-    public class TextVerifyModalDialog : ComponentBase
+    public class TextVerifyModalDialog : ComponentBase, IDisposable
     {
         [CascadingParameter] MudDialogInstance MudDialog { get; set; } = null!;
         [Parameter] public NorbeNor.Domain.Models.PreferenceSettings PreferenceSettings { get; set; } = null!;
@@ -95,10 +95,14 @@ namespace NorbeNor.Client.Components
         protected override Task OnInitializedAsync()
         {
             // Re-renders on any change to Host.Properties, including changes made to the phone
-            // fields; the subscription is never removed.
-            Host.Properties.PropertyChanged += (_, _) => StateHasChanged();
+            // fields; Dispose removes the subscription.
+            Host.Properties.PropertyChanged += PropertiesChanged;
             return base.OnInitializedAsync();
         }
+
+        private void PropertiesChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e) => StateHasChanged();
+
+        public void Dispose() => Host.Properties.PropertyChanged -= PropertiesChanged;
 
         private async Task Submit()
         {

@@ -89,9 +89,14 @@ namespace NorbeNor.Client.Components.SetAlertPreferences
         }
 
         /// <summary>
-        /// Used only when no contact route exists; closes with Ok(false) without saving.
+        /// Used only when no contact route exists; closes with Ok(false) without saving, its
+        /// handlers removed as on the other ways out.
         /// </summary>
-        private void No() => MudDialog.Close(DialogResult.Ok(false));
+        private void No()
+        {
+            Host.Subscriptions.ForEach(x => x.PropertyChanged -= CollectionChanged);
+            MudDialog.Close(DialogResult.Ok(false));
+        }
 
         private async Task Cancel()
         {

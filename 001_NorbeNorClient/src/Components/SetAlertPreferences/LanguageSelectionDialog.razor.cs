@@ -13,7 +13,7 @@ namespace NorbeNor.Client.Components.SetAlertPreferences;
 /// First wizard step: choose the preferred language. Next stays disabled until
 /// PreferenceSettings.preferredLanguage is non-empty.
 /// </summary>
-public class LanguageSelectionDialog : ComponentBase
+public class LanguageSelectionDialog : ComponentBase, IDisposable
 {
     [CascadingParameter]
     private MudDialogInstance MudDialog { get; set; } = default!;
@@ -68,12 +68,13 @@ public class LanguageSelectionDialog : ComponentBase
     protected override Task OnInitializedAsync()
     {
         // Redraws when PreferenceSettings raises PropertyChanged, so the Disabled state of Next
-        // reflects the value LanguageSelector writes back. The handler is never removed in this
-        // class.
+        // reflects the value LanguageSelector writes back. Dispose removes the handler.
         PreferenceSettings.PropertyChanged += UpdateStateHasChanged;
 
         return base.OnInitializedAsync();
     }
+
+    public void Dispose() => PreferenceSettings.PropertyChanged -= UpdateStateHasChanged;
 
     /// <summary>
     /// Writes straight into the shared PreferenceSettings object that later steps read.

@@ -13,7 +13,7 @@ namespace NorbeNor.Client.Components.SetAlertPreferences;
 /// Wizard step for entering and verifying a phone number, delegated to PhoneNumberAlerts working
 /// against Host as its Parent. Next is enabled only once textNotification is true.
 /// </summary>
-public class PhoneAlertsEntryDialog : ComponentBase
+public class PhoneAlertsEntryDialog : ComponentBase, IDisposable
 {
     [CascadingParameter]
     private MudDialogInstance MudDialog { get; set; } = default!;
@@ -71,11 +71,13 @@ public class PhoneAlertsEntryDialog : ComponentBase
     protected override Task OnInitializedAsync()
     {
         // Redraws on PropertyChanged so Next becomes enabled as soon as textNotification changes.
-        // The subscription is never detached in this class.
+        // Dispose detaches the subscription.
         PreferenceSettings.PropertyChanged += UpdateStateHasChanged;
 
         return base.OnInitializedAsync();
     }
+
+    public void Dispose() => PreferenceSettings.PropertyChanged -= UpdateStateHasChanged;
 
     private void Submit() => MudDialog.Close(DialogResult.Ok(true));
 
