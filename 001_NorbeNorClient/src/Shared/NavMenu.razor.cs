@@ -184,10 +184,13 @@ namespace NorbeNor.Client.Shared
         {
             if (!string.IsNullOrEmpty(InternalId))
             {
-                string endpoint = $"/api/internal-account/get-menu-items?userId={InternalId}";
+                var requestedId = InternalId;
+                string endpoint = $"/api/internal-account/get-menu-items?userId={requestedId}";
                 var data = await Client.GetFromJsonAsyncSafe<GetMenuItemResult>(endpoint);
 
-                if (data != null && data.Succeeded && data.Data != null)
+                // A reply for an id that is no longer the current one is dropped, so a late reply
+                // cannot overwrite a newer menu.
+                if (requestedId == InternalId && data != null && data.Succeeded && data.Data != null)
                 {
                     MenuItems = data.Data;
 
