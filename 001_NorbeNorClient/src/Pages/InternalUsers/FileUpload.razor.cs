@@ -92,7 +92,8 @@ namespace NorbeNor.Client.Pages.InternalUsers
                 // OpenReadStream throws if the file exceeds 2,048,000 bytes (about 2 MB); the
                 // exception lands in the catch below, which re-enables the upload control so a
                 // smaller file can be tried.
-                await file.OpenReadStream(2048000L).CopyToAsync(memoryStream);
+                await using (var fileStream = file.OpenReadStream(2048000L))
+                    await fileStream.CopyToAsync(memoryStream);
                 // The copy leaves the stream at its end; without rewinding, ReadToEnd would return
                 // an empty string and an empty file would be posted.
                 memoryStream.Position = 0;
@@ -182,9 +183,9 @@ namespace NorbeNor.Client.Pages.InternalUsers
 
         public async Task HandleProcessFileClick(int fileImportId = 0)
         {
-            // Grid rows call this with their own id, yet the assertion still requires an upload in
-            // this page session; it is only checked in debug builds.
-            Debug.Assert(_lastImportedFileImport != null);
+            // Grid rows call this with their own id; only id 0, the modal's file, needs an upload
+            // in this page session. It is only checked in debug builds.
+            Debug.Assert(fileImportId != 0 || _lastImportedFileImport != null);
             _processing = true;
             _processFileResultMessage = "";
             _processFileDisabled = false;
