@@ -77,7 +77,7 @@ namespace NorbeNor.Client.Pages.InternalUsers
             // the same StatusOrder and an enabled template already uses that status. For example,
             // priority 3 clashes only if some other enabled status with order 3 has an enabled
             // template; the template's own status is skipped, so re-saving keeps its priority.
-            if (SelectedTemplate.BallotStatusId != -1 && priority.HasValue)
+            if (SelectedTemplate.BallotStatusId > 0 && priority.HasValue)
             {
                 var eligbileBasllotStatuses = BallotStatuses
                     .Where(c => c.FkBallotStatusAccountOrgId == SelectedTemplate.AccountOrgId)
