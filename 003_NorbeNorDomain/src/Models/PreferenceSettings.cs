@@ -38,18 +38,19 @@ public class PreferenceSettings : NotifyPropertyChangedEntity
         set { SetProperty(ref _phoneNumber, value, nameof(phoneNumber), () => { OnPropertyChanged("phoneNumberFormatted"); OnPropertyChanged("phoneNumberMasked"); }); }
     }
     /// <summary>
-    /// Expects at least ten digits: "5551234567" shows as "(555) 123-4567"; shorter input throws.
+    /// Needs at least ten digits: "5551234567" shows as "(555) 123-4567"; shorter input gives null.
     /// </summary>
     public string phoneNumberFormatted
     {
-        get { return phoneNumber != null ? $"({phoneNumber.Substring(0, 3)}) {phoneNumber.Substring(3, 3)}-{phoneNumber.Substring(6, 4)}" : null; }
+        get { return phoneNumber?.Length >= 10 ? $"({phoneNumber.Substring(0, 3)}) {phoneNumber.Substring(3, 3)}-{phoneNumber.Substring(6, 4)}" : null; }
     }
     /// <summary>
-    /// Shows only the last four digits, e.g. "(xxx) xxx-4567"; needs at least ten characters.
+    /// Shows only the last four digits, e.g. "(xxx) xxx-4567"; needs at least ten characters, and
+    /// gives null with fewer.
     /// </summary>
     public string phoneNumberMasked
     {
-        get { return phoneNumber != null ? "(xxx) xxx-" + phoneNumber.Substring(6, 4) : null; }
+        get { return phoneNumber?.Length >= 10 ? "(xxx) xxx-" + phoneNumber.Substring(6, 4) : null; }
     }
     public bool textNotification
     {
