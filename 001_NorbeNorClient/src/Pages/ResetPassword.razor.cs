@@ -60,12 +60,12 @@ public partial class ResetPassword : ComponentBase
         switch (model.Type)
         {
             case 0:
-                publicAccount = await httpClient.GetFromJsonAsyncSafe<PublicAccount>("/api/public-account/get-by-login/" + model.Email);
+                publicAccount = await httpClient.GetFromJsonAsyncSafe<PublicAccount>("/api/public-account/get-by-login/" + Uri.EscapeDataString(model.Email));
                 if (publicAccount is not null)
                     name = string.Format(SharedLoc["FirstLastNameFormat"], publicAccount.FirstName ?? string.Empty, publicAccount.LastName ?? string.Empty).Trim();
                 break;
             case 1:
-                internalAccount = await httpClient.GetFromJsonAsyncSafe<InternalAccount>("/api/internal-account/get-by-login/" + model.Email);
+                internalAccount = await httpClient.GetFromJsonAsyncSafe<InternalAccount>("/api/internal-account/get-by-login/" + Uri.EscapeDataString(model.Email));
                 if (internalAccount is not null)
                     name = string.Format(SharedLoc["FirstLastNameFormat"], internalAccount.FirstName ?? string.Empty, internalAccount.LastName ?? string.Empty).Trim();
                 break;
@@ -87,11 +87,11 @@ public partial class ResetPassword : ComponentBase
                 switch (model.Type)
                 {
                     case 0:
-                        publicAccount.PasswordHash = HashPassword(model.NewPassword);
+                        publicAccount?.PasswordHash = HashPassword(model.NewPassword);
                         _resetPasswordResultModalVisible = ReportReset(await httpClient.PostAsJsonAsync("/api/reset-password/reset-password-external/", model));
                         break;
                     case 1:
-                        internalAccount.PasswordHash = HashPassword(model.NewPassword);
+                        internalAccount?.PasswordHash = HashPassword(model.NewPassword);
                         _resetPasswordResultModalVisible = ReportReset(await httpClient.PostAsJsonAsync("/api/reset-password/reset-password-internal/", model));
                         break;
                     default:
@@ -104,6 +104,7 @@ public partial class ResetPassword : ComponentBase
 
             Console.WriteLine(ex);
             Debug.WriteLine(ex);
+            Snackbar.Add(SharedLoc["SomethingWentWrong"], Severity.Error);
         }
         finally
         {
