@@ -8,4 +8,4 @@ source .ci/setup
 ensure_database
 dotnet build NorbeNor.sln -c Release
 start_stand_in Release
-dotnet run -c Release --no-build --project 004_NorbeNorServer/NorbeNor.Server.csproj
+dotnet run -c Release --no-build --project NorbeNor.Server/NorbeNor.Server.csproj

@@ -1,5 +1,5 @@
 -- Stand-in for the System Management API's database: the tables SysMgmtContext maps (schema
--- public; load after 004_NorbeNorServer/Database/schema.sql, which creates the datetime domain) and
+-- public; load after NorbeNor.Server/Database/schema.sql, which creates the datetime domain) and
 -- the rows a local run needs. Staff login staff@norbenor.local, voter login voter@norbenor.local
 -- (registrant 5001); their passwords are in README.md.
 
