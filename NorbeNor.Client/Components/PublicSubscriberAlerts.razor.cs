@@ -130,7 +130,7 @@ namespace NorbeNor.Client.Components
                 return;
             // The tracking id on the new alert comes from the internal account kept in session
             // storage.
-            var _internalAccount = await SessionStorage.GetItemAsync<InternalAccountWithAccountOrg?>("internalAccount");
+            var internalAccount = await SessionStorage.GetItemAsync<InternalAccountWithAccountOrg?>("internalAccount");
             // Only the alert's content and its links are copied. The email, text and call
             // destinations start empty and are filled below from the subscriber's current
             // preferences, not from the original send.
@@ -142,7 +142,7 @@ namespace NorbeNor.Client.Components
                 FkNotificationBallotStatusId = notification.FkNotificationBallotStatusId,
                 ExternalBallotId = notification.ExternalBallotId,
                 Message = notification.Message,
-                FkNotificationTrackingId = _internalAccount.SystemTrackingId
+                FkNotificationTrackingId = internalAccount.SystemTrackingId
             };
 
             // Each setting is matched by its internal name. Unknown names are ignored, and if a

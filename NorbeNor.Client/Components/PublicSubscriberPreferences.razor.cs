@@ -57,13 +57,13 @@ namespace NorbeNor.Client.Components
             // while session storage is still being read.
             Layout.CurrentUserId = Id.ToString();
 
-            InternalAccount? _internalAccount = await SessionStorage.GetItemAsync<InternalAccount?>("internalAccount");
+            InternalAccount? internalAccount = await SessionStorage.GetItemAsync<InternalAccount?>("internalAccount");
 
             // The id is stored only when there is no internal account in session and the layout
             // confirms the signed-in user matches. An internal user viewing a subscriber never
             // overwrites "userId".
             bool continueLoad = false;
-            if (_internalAccount is null)
+            if (internalAccount is null)
             {
                 // This will verify if this is public user logged in
                 continueLoad = await Layout.AuthenticatedUserIdMatches();

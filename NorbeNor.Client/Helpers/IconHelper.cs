@@ -14,15 +14,15 @@ public static class IconHelper
     public static string GetFilledIcons(string iconName)
     {
         var iconType = typeof(Icons.Material.Filled);
-        var properties = iconType.GetFields(BindingFlags.Static | BindingFlags.Public);
+        var fields = iconType.GetFields(BindingFlags.Static | BindingFlags.Public);
 
-        var filedInfo = properties.FirstOrDefault(ic => ic.Name == iconName);
-        if (filedInfo == null)
+        var fieldInfo = fields.FirstOrDefault(ic => ic.Name == iconName);
+        if (fieldInfo == null)
         {
             return string.Empty;
         }
 
-        var iconValue = filedInfo.GetValue(null);
+        var iconValue = fieldInfo.GetValue(null);
         if (iconValue == null)
         {
             return string.Empty;
@@ -41,10 +41,10 @@ public static class IconHelper
             iconList = new List<IconHelperItem>(); //Create a new generic list to hold Name, Value pair
 
         var iconType = typeof(Icons.Material.Filled); //Get type pointing to Icons.Material.Filled
-        var properties =
+        var fields =
             iconType.GetFields(BindingFlags.Static | BindingFlags.Public); //Return only Static Public fields 
 
-        properties.ToList().ForEach(p =>
+        fields.ToList().ForEach(p =>
             iconList.Add(new IconHelperItem { Name = p.Name, Icon = (string)p.GetValue(null)! }));
         //Populate iconList with data
 

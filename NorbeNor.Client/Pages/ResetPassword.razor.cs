@@ -134,7 +134,7 @@ public partial class ResetPassword : ComponentBase
             return Loc["PasswordMinLength"];
         }
 
-        return null; // Пароль валиден
+        return null;
     }
 
     private string ValidateConfirmPassword(string confirmPassword)
@@ -148,7 +148,7 @@ public partial class ResetPassword : ComponentBase
             return Loc["PasswordsDoNotMatch"];
         }
 
-        return null; // Подтверждение совпадает
+        return null;
     }
 
     public static string HashPassword(string password)

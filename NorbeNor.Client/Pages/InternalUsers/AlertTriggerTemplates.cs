@@ -22,7 +22,7 @@ namespace NorbeNor.Client.Pages.InternalUsers;
 public class AlertTriggerTemplates : TemplatesComponentBase
 {
     protected override string NotificationTypeInternalName { get => "Voter Registration Alerts"; }
-    protected override string EntityDesciptiveName { get => SharedLoc["AlertTrigger"]; }
+    protected override string EntityDescriptiveName { get => SharedLoc["AlertTrigger"]; }
     /// <summary>
     /// The base class stores the model as EditModel. The cast holds because both factory methods on
     /// this page only ever create AlertTriggerEditModel. A model of any other type would throw

@@ -120,12 +120,12 @@ public partial class AlertTriggers : EditableEntityComponentBase<AlertTriggerWit
 
             // Only enabled triggers of the same organization count, so a disabled trigger never
             // blocks reuse of its name, and a name may be saved again while disabled.
-            var existingConnections = Entities.Where(c => c.IsEnabled && (c.FkAlertTriggerAccountOrgId == SelectedAlertTrigger.AccountOrgId)).ToList();
+            var existingTriggers = Entities.Where(c => c.IsEnabled && (c.FkAlertTriggerAccountOrgId == SelectedAlertTrigger.AccountOrgId)).ToList();
             var selectedTriggerName = AlertTriggerSystemValues.Where(x => x.SystemValueId == SelectedAlertTrigger.TriggerNameId).FirstOrDefault()?.InternalName;
             
             // Excluding the edited record's own Id lets an unchanged trigger be saved without
             // clashing with itself.
-            if (existingConnections.Any(c => c.InternalTriggerName == selectedTriggerName && c.AlertTriggerId != SelectedAlertTrigger.Id))
+            if (existingTriggers.Any(c => c.InternalTriggerName == selectedTriggerName && c.AlertTriggerId != SelectedAlertTrigger.Id))
             {
                 return Loc["AlreadyTriggerName"];
             }

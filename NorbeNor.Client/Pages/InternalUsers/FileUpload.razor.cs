@@ -101,7 +101,7 @@ namespace NorbeNor.Client.Pages.InternalUsers
                 string uploadedFile = reader.ReadToEnd();
 
 
-                UploadFile uf = new UploadFile()
+                UploadFile upload = new UploadFile()
                 {
                     UploadedFile = uploadedFile,
                     InternalAccountId = this.Id,
@@ -110,11 +110,11 @@ namespace NorbeNor.Client.Pages.InternalUsers
                     TrackingId = InternalAccount.SystemTrackingId
                 };
                 string url = GetSubUrlType();
-                var resp = await HttpClient.PostAsJsonAsync("/api/file-import/upload-" + url + "-data", uf);
+                var resp = await HttpClient.PostAsJsonAsync("/api/file-import/upload-" + url + "-data", upload);
                 // The response is kept as the last import even when its format is invalid or it is
                 // null; the modal's process button relies on it when called with id 0.
-                FileImport? fi = _lastImportedFileImport = await resp.Content.ReadFromJsonAsync<FileImport>();
-                if (fi != null && fi.IsValidFormat == true)
+                FileImport? fileImport = _lastImportedFileImport = await resp.Content.ReadFromJsonAsync<FileImport>();
+                if (fileImport != null && fileImport.IsValidFormat == true)
                 {
                     _uploadMessage = Loc["UploadSuccessMessage"];
                     _processFileDisabled = false;
@@ -124,7 +124,7 @@ namespace NorbeNor.Client.Pages.InternalUsers
                     // The server's format error text is HTML-encoded because this message is later
                     // rendered as a MarkupString; only the localized prefix and the line breaks
                     // stay as markup. A null response also lands here, with an empty error text.
-                    _uploadMessage = $"{Loc["AnErrorOccurred"]}:<br /><br />{WebUtility.HtmlEncode(fi?.FormatErrorMessage)}";
+                    _uploadMessage = $"{Loc["AnErrorOccurred"]}:<br /><br />{WebUtility.HtmlEncode(fileImport?.FormatErrorMessage)}";
                     _processFileDisabled = true;
                 }
                 // Upload stays disabled after any answer from the server, valid or not, so one
@@ -195,17 +195,17 @@ namespace NorbeNor.Client.Pages.InternalUsers
                 // An id of 0 means "the file just uploaded in the modal"; grid rows pass their own
                 // id. The body 0 is only a placeholder payload for the POST.
                 var resp = await HttpClient.PostAsJsonAsync($"/api/file-import/process-{url}-data/{(fileImportId != 0 ? fileImportId : _lastImportedFileImport.FileImportId)}", 0);
-                FileImport? fi = await resp.Content.ReadFromJsonAsync<FileImport>();
+                FileImport? fileImport = await resp.Content.ReadFromJsonAsync<FileImport>();
                 // A failed conversion and an unrecognised response both disable the process
                 // button; only a thrown exception leaves it enabled for another try.
-                if (fi!= null && fi.IsConversionSuccessful == true)
+                if (fileImport!= null && fileImport.IsConversionSuccessful == true)
                 {
                     _processFileResultMessage = Loc["FileProcessedSuccessfully"];
                     _processFileDisabled = true;
                 }
-                else if (fi != null && fi.IsConversionFailed == true)
+                else if (fileImport != null && fileImport.IsConversionFailed == true)
                 {
-                    _processFileResultMessage = $"{Loc["AnErrorOccurred"]}:<br /><br />{WebUtility.HtmlEncode(fi.ConversionErrorMessage)}";
+                    _processFileResultMessage = $"{Loc["AnErrorOccurred"]}:<br /><br />{WebUtility.HtmlEncode(fileImport.ConversionErrorMessage)}";
                     _processFileDisabled = true;
                 }
                 else

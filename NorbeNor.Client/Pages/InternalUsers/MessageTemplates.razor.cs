@@ -13,7 +13,7 @@ namespace NorbeNor.Client.Pages.InternalUsers
     public partial class MessageTemplates : TemplatesComponentBase
     {
         protected override string NotificationTypeInternalName => "Ballot Status";
-        protected override string EntityDesciptiveName => Loc["BallotStatus"];
+        protected override string EntityDescriptiveName => Loc["BallotStatus"];
         protected List<BallotStatus> BallotStatuses { get; set; } = new List<BallotStatus>();
 
         /// <summary>
@@ -79,11 +79,11 @@ namespace NorbeNor.Client.Pages.InternalUsers
             // template; the template's own status is skipped, so re-saving keeps its priority.
             if (SelectedTemplate.BallotStatusId > 0 && priority.HasValue)
             {
-                var eligbileBasllotStatuses = BallotStatuses
+                var eligibleBallotStatuses = BallotStatuses
                     .Where(c => c.FkBallotStatusAccountOrgId == SelectedTemplate.AccountOrgId)
                     .Where(c => c.IsEnabled && c.StatusOrder == priority && c.BallotStatusId != SelectedTemplate.BallotStatusId);
 
-                foreach (var status in eligbileBasllotStatuses)
+                foreach (var status in eligibleBallotStatuses)
                 {
                     if (Entities.Any(c => c.IsEnabled && c.BallotStatusId == status.BallotStatusId))
                     {

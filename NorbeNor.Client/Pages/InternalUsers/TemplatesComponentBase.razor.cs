@@ -22,7 +22,7 @@ public abstract partial class TemplatesComponentBase
 
     protected abstract string NotificationTypeInternalName { get; }
 
-    protected abstract string EntityDesciptiveName { get; }
+    protected abstract string EntityDescriptiveName { get; }
 
     protected abstract EditModel CreateNewEditModel();
 
@@ -137,7 +137,7 @@ public abstract partial class TemplatesComponentBase
                 var msg = Loc["AlreadyMessageTemplate"];
                 // Vendor and state users get the organization prefix added to the message.
                 return string.Format(msg,
-                    $"{((InternalAccount.IsVendor || InternalAccount.IsState) ? SharedLoc["OrganizationOr"] : null)}{EntityDesciptiveName.ToLower()}");
+                    $"{((InternalAccount.IsVendor || InternalAccount.IsState) ? SharedLoc["OrganizationOr"] : null)}{EntityDescriptiveName.ToLower()}");
             }
         }
 
