@@ -3,6 +3,7 @@ using Microsoft.EntityFrameworkCore;
 using NorbeNor.Infrastructure.Data;
 using NorbeNor.Infrastructure.Interfaces;
 using NorbeNor.Infrastructure.Services;
+using NorbeNor.Server;
 
 // The configurations map DateTime onto "datetime" (timestamp without time zone) and the services
 // write local and UTC times alike, as SQL Server's datetime takes them.
@@ -47,10 +48,10 @@ services.AddHttpClient<ISystemValueCategoryService, SystemValueCategoryService>(
 services.AddHttpClient<ISystemValueService, SystemValueService>(SystemManagementApi);
 services.AddHttpClient<TrackingService>(SystemManagementApi);
 
+services.AddHostedService<QueuedNotificationSender>();
+
 // The entities reference each other, so a cycle is cut rather than written; the entities' non-nullable
 // navigations are not required of posted bodies.
-services.AddHostedService<NorbeNor.Server.QueuedNotificationSender>();
-
 services.AddControllers(o => o.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true)
     .AddJsonOptions(o => o.JsonSerializerOptions.ReferenceHandler = ReferenceHandler.IgnoreCycles);
 

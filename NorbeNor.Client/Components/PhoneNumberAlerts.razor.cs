@@ -65,7 +65,7 @@ public partial class PhoneNumberAlerts
         _textCode = await SendCodeAsync(phone => new Notification { TextDestination = phone });
         (Properties.TextConfirmationCode, Properties.TextVerifyMessage, Properties.TextVerifyCloseShow) = (null, string.Empty, false);
         if (_textCode is not null)
-            await DialogService.ShowAsync<TextVerifyModalDialog>(Loc["VerifyPhoneNumber"], VerifyDialogParameters<TextVerifyModalDialog>(), new DialogOptions { CloseOnEscapeKey = false });
+            await DialogService.ShowAsync<TextVerifyModalDialog>(Loc["VerifyPhoneNumber"], VerifyDialogParameters(), new DialogOptions { CloseOnEscapeKey = false });
     }
 
     private async Task HandlePhoneVerifyClick()
@@ -73,10 +73,10 @@ public partial class PhoneNumberAlerts
         _phoneCode = await SendCodeAsync(phone => new Notification { CallDestination = phone });
         (Properties.PhoneConfirmationCode, Properties.PhoneVerifyMessage, Properties.PhoneVerifyCloseShow) = (null, string.Empty, false);
         if (_phoneCode is not null)
-            await DialogService.ShowAsync<PhoneVerifyModalDialog>(Loc["VerifyPhoneNumber"], VerifyDialogParameters<PhoneVerifyModalDialog>(), new DialogOptions { CloseOnEscapeKey = false });
+            await DialogService.ShowAsync<PhoneVerifyModalDialog>(Loc["VerifyPhoneNumber"], VerifyDialogParameters(), new DialogOptions { CloseOnEscapeKey = false });
     }
 
-    private DialogParameters VerifyDialogParameters<TDialog>() => new()
+    private DialogParameters VerifyDialogParameters() => new()
     {
         { nameof(TextVerifyModalDialog.PreferenceSettings), PreferenceSettings },
         { nameof(TextVerifyModalDialog.Host), this }

@@ -83,17 +83,13 @@ namespace NorbeNor.Client.Components
             // lists and default settings.
             if (PublicAccount != null)
             {
-                var subscriber = await Http.GetFromJsonAsyncSafe<Subscriber>($"/api/subscriber/get-by-pa-id/{PublicAccount.PublicAccountId}");
-
                 // A missing subscriber becomes a blank Subscriber, so GetSubscriptions still runs
                 // and builds placeholders for its default SubscriberId.
-                _subscriber = subscriber == null ? new Subscriber() : subscriber;
+                _subscriber = await Http.GetFromJsonAsyncSafe<Subscriber>($"/api/subscriber/get-by-pa-id/{PublicAccount.PublicAccountId}") ?? new Subscriber();
 
                 SystemSettings = await SessionStorage.GetItemAsync<SystemSettings>("systemSettings");
 
-                var publicAccountSettings = await Http.GetFromJsonAsyncSafe<List<SystemPublicAccountSettingWithNames>>($"/api/systempublicaccountsetting/get-with-names-by-pa-id/{Id}");
-
-                AccountSettings = publicAccountSettings ?? new List<SystemPublicAccountSettingWithNames>();
+                AccountSettings = await Http.GetFromJsonAsyncSafe<List<SystemPublicAccountSettingWithNames>>($"/api/systempublicaccountsetting/get-with-names-by-pa-id/{Id}") ?? new List<SystemPublicAccountSettingWithNames>();
 
                 // PreferenceSettings is only replaced and hooked up when the server returned
                 // settings. Otherwise the default instance stays without a handler, which Dispose
@@ -104,9 +100,7 @@ namespace NorbeNor.Client.Components
                     PreferenceSettings.PropertyChanged += UpdateStateHasChanged;
                 }
 
-                var notificationTypes = await Http.GetFromJsonAsyncSafe<List<NotificationType>>($"/api/notification-type/get-all");
-
-                NotificationTypes = notificationTypes is null ? new List<NotificationType>() : notificationTypes;
+                NotificationTypes = await Http.GetFromJsonAsyncSafe<List<NotificationType>>($"/api/notification-type/get-all") ?? new List<NotificationType>();
 
                 Subscriptions = await GetSubscriptions(NotificationTypes!);
             }

@@ -239,12 +239,12 @@ namespace NorbeNor.Client.Components
                     content.OpenComponent<PhoneNumberAlerts>(49);
                     // Child components receive this instance as their parent, so they edit the
                     // same PreferenceSettings that SaveSettings later saves.
-                    content.AddComponentParameter(50, "Parent", (PreferencesComponentBase)this);
+                    content.AddComponentParameter(50, "Parent", this);
                     content.AddComponentParameter(51, "ViewOnly", ViewOnly);
                     content.CloseComponent();
 
                     content.OpenComponent<AlertTypes>(53);
-                    content.AddComponentParameter(54, "Parent", (PreferencesComponentBase)this);
+                    content.AddComponentParameter(54, "Parent", this);
                     content.AddComponentParameter(55, "ViewOnly", ViewOnly);
                     content.CloseComponent();
 

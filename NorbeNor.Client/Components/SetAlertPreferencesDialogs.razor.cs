@@ -34,7 +34,7 @@ public class SetAlertPreferencesDialogs : PreferencesComponentBase
     private async Task OpenSetPreferencesDialog()
     {
 	    DialogResult result = await (await DialogService.ShowAsync<SignUpDialog>(Loc["SignUpQ"],
-		    new DialogParameters<YesNoDialog>
+		    new DialogParameters<SignUpDialog>
 		    {
 			    { x => x.ContentText, new MarkupString(Loc["AlertSignUpMessage"]) }
 		    },

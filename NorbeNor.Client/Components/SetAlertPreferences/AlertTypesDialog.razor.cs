@@ -28,12 +28,10 @@ namespace NorbeNor.Client.Components.SetAlertPreferences
             {
                 // The ternary binds last: with an '@' login and e-mail alerts on, the result is
                 // true; otherwise it falls back to textVerified alone.
-                var doShow =
-                    Host.PublicAccount.Login.Contains('@')
+                return Host.PublicAccount.Login.Contains('@')
                     && PreferenceSettings.emailNotification
                         ? true
                         : PreferenceSettings.textVerified;
-                return doShow;
             }
         }
 

@@ -39,7 +39,7 @@ public class PhoneAlertsEntryDialog : ComponentBase, IDisposable
             // Asks PhoneNumberAlerts to switch text alerts on by default once verification
             // succeeds.
             content.AddAttribute(4, "DefaultToEnabledOnVerifySuccess", true);
-            content.AddAttribute(5, "Parent", (PreferencesComponentBase)Host);
+            content.AddAttribute(5, "Parent", Host);
             content.CloseComponent();
         }));
         builder.AddAttribute(6, "DialogActions", (RenderFragment)(actions =>

@@ -90,8 +90,7 @@ public class AlertTriggerTemplates : TemplatesComponentBase
         // template's trigger is disabled or belongs to another organisation, it has no matching
         // option here. The null-conditional gives a null AccountOrgId when no model is selected,
         // and then no trigger matches.
-        var alertTriggers = AlertTriggers.Where(c => c.FkAlertTriggerAccountOrgId == SelectedTemplate?.AccountOrgId && c.IsEnabled == true).ToList();
-        return alertTriggers;
+        return AlertTriggers.Where(c => c.FkAlertTriggerAccountOrgId == SelectedTemplate?.AccountOrgId && c.IsEnabled == true).ToList();
     }
 
     /// <summary>

@@ -33,8 +33,7 @@ public abstract class EditableEntityComponentBase<TEntity> : AccountOrgHostCompo
     {
         // A missing or failed response leaves Entities as an empty list rather than null, so the
         // list binding never sees null.
-        List<TEntity>? entities = await HttpClient.GetFromJsonAsyncSafe<List<TEntity>>($"/api/{RootApiPath}/{RefreshEntitiesEndpoint}");
-        Entities = entities ?? [];
+        Entities = await HttpClient.GetFromJsonAsyncSafe<List<TEntity>>($"/api/{RootApiPath}/{RefreshEntitiesEndpoint}") ?? [];
     }
 
     protected override async Task LoadData()

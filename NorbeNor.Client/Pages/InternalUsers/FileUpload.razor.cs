@@ -156,8 +156,7 @@ namespace NorbeNor.Client.Pages.InternalUsers
             // Reads imports for the selected type only; a failed or empty response becomes an
             // empty list so the grid falls back to the "no results" text rather than failing on
             // null.
-            List<FileImport>? result = await HttpClient.GetFromJsonAsyncSafe<List<FileImport>>($"/api/file-import/get-by-type/{_selectedFileType.InternalName}");
-            this._gridData = result ?? new List<FileImport>();
+            this._gridData = await HttpClient.GetFromJsonAsyncSafe<List<FileImport>>($"/api/file-import/get-by-type/{_selectedFileType.InternalName}") ?? new List<FileImport>();
             AdjustTimeToSystemTime(this._gridData);
             _loading = false;
         }

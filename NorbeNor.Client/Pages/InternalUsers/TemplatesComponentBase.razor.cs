@@ -134,9 +134,8 @@ public abstract partial class TemplatesComponentBase
             // template being edited is skipped by its id, and a new one with id 0 skips nothing.
             if (relevant.Any(c => ValidateForeignKey(c, foreignKey) && c.NotificationTemplateId != SelectedTemplate.Id))
             {
-                var msg = Loc["AlreadyMessageTemplate"];
                 // Vendor and state users get the organization prefix added to the message.
-                return string.Format(msg,
+                return string.Format(Loc["AlreadyMessageTemplate"],
                     $"{((InternalAccount.IsVendor || InternalAccount.IsState) ? SharedLoc["OrganizationOr"] : null)}{EntityDescriptiveName.ToLower()}");
             }
         }
