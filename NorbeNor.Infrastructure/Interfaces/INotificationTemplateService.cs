@@ -7,6 +7,6 @@ public interface INotificationTemplateService : IRepository<NotificationTemplate
     /// <summary>
     /// Results are limited to one organisation and one notification type internal name.
     /// </summary>
-    Task<List<NotificationTemplateWithFK>> GetAllWithFKAsyncAsync(int accountOrgId, string notificationTypeInternalName);
+    Task<List<NotificationTemplateWithFK>> GetAllWithFKAsync(int accountOrgId, string notificationTypeInternalName);
     Task<NotificationTemplateWithFK> GetWithFKAsync(int id);
 }

@@ -9,11 +9,11 @@ namespace NorbeNor.Infrastructure.Services
     public class AccountOrgService : SystemManagementApiBase
     {
         private readonly HttpClient _httpClient;
-        private readonly ILogger<SystemManagementService> _logger;
+        private readonly ILogger<AccountOrgService> _logger;
         private readonly IConfiguration _configuration;
         private string _token = string.Empty;
 
-        public AccountOrgService(HttpClient httpClient, ILogger<SystemManagementService> logger, IConfiguration configuration) : base(configuration, httpClient)
+        public AccountOrgService(HttpClient httpClient, ILogger<AccountOrgService> logger, IConfiguration configuration) : base(configuration, httpClient)
         {
             _httpClient = httpClient;
             _logger = logger;
@@ -30,7 +30,7 @@ namespace NorbeNor.Infrastructure.Services
             var resp = await _httpClient.GetFromJsonAsyncSafe<OrganizationResponse>("/api/organizations");
             // Maps each organization from the response payload one to one onto an AccountOrg,
             // keeping the remote id as AccountOrgId.
-            var ret = resp.data
+            return resp.data
                 .Select(x => new AccountOrg
                 {
                     AccountOrgId = x.id,
@@ -43,7 +43,6 @@ namespace NorbeNor.Infrastructure.Services
                     IsState = x.isState
                 })
                 .ToList();
-            return ret;
         }
     }
 }

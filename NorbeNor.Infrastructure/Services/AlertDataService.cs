@@ -22,7 +22,7 @@ public class AlertDataService : DataServiceBase<AlertData>
 		// Any null in these columns throws, since the typed getters do not accept DBNull.
 		while (reader.Read())
 		{
-			var i = new Notification
+			ret.Add(new Notification
 			{
 				NotificationId = reader.GetInt32(0),
 				FkNotificationSubscriberId = reader.GetInt32(1),
@@ -30,8 +30,7 @@ public class AlertDataService : DataServiceBase<AlertData>
 				FkNotificationNotificationTemplateId = reader.GetInt32(3),
 				Message = reader.GetString(4),
 				ExternalUniqueIdentifier = reader.GetString(5)
-			};
-			ret.Add(i);
+			});
 		}
 		return ret;
 	}

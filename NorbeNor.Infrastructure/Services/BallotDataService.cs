@@ -22,7 +22,7 @@ public class BallotDataService : DataServiceBase<BallotData>, IBallotDataService
 		using var reader = await ExecuteReaderAsync("tsk_ins_notification__generate_from_ballot_data");
 		while (await reader.ReadAsync())
 		{
-			var i = new Notification
+			ret.Add(new Notification
 			{
 				NotificationId = reader.GetInt32(0),
 				FkNotificationSubscriberId = reader.GetInt32(1),
@@ -31,8 +31,7 @@ public class BallotDataService : DataServiceBase<BallotData>, IBallotDataService
 				FkNotificationBallotStatusId = reader.GetInt32(4),
 				ExternalBallotId = reader.GetString(5),
 				Message = reader.GetString(6)
-			};
-			ret.Add(i);
+			});
 		}
 		return ret;
 	}

@@ -6,5 +6,5 @@ public interface ISendNotificationAllowedStrategy {
     /// <summary>
     /// Lets callers decide whether a notification may go out at the current time.
     /// </summary>
-    Task<bool> CanSendNotificatonNowAsync(Notification notification);
+    Task<bool> CanSendNotificationNowAsync(Notification notification);
 }

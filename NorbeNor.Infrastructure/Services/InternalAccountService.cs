@@ -46,15 +46,13 @@ namespace NorbeNor.Infrastructure.Services
 
                 if (results != null && results.Succeeded == true && results.Data != null)
                 {
-                    var internalUser = new InternalAccount()
+                    return new InternalAccount()
                     {
                         InternalAccountId = results.Data.Id,
                         FirstName = results.Data.FirstName,
                         LastName = results.Data.LastName,
                         Login = results.Data.Login
                     };
-
-                    return internalUser;
                 }
             }
 
@@ -71,21 +69,18 @@ namespace NorbeNor.Infrastructure.Services
 			string keyVault = "https://" + _configuration["Keyvault"] + ".vault.azure.net/";
 			// A new client and credential are created on every call; DefaultAzureCredential
 			// resolves the identity from the environment each time.
-			var _secretClient = new SecretClient(new Uri(keyVault),
+			var secretClient = new SecretClient(new Uri(keyVault),
 				new DefaultAzureCredential());
 
 			// A missing secret or denied access surfaces as an exception from the Key Vault
 			// client, not as an empty response.
-			var secretVal = await _secretClient.GetSecretAsync(secret);
-			var val = secretVal.Value.Value;
+			var secretVal = await secretClient.GetSecretAsync(secret);
 
-			SecretResponse ret = new SecretResponse
+			return new SecretResponse
 			{
 				SecretName = secret,
-				SecretValue = val
+				SecretValue = secretVal.Value.Value
 			};
-
-			return ret;
 		}
 
 		public async Task<InternalUserResult?> GetInternalUserAsync(int id)
@@ -153,11 +148,9 @@ namespace NorbeNor.Infrastructure.Services
         {
             AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
-            var response = await _httpClient.GetFromJsonAsyncSafe<PermissionsResponse>(
+            return await _httpClient.GetFromJsonAsyncSafe<PermissionsResponse>(
 	            $"/api/internalusers/{userId}/permissions/3"
             );
-
-            return response;
         }
     }
 }

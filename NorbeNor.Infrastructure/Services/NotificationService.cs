@@ -40,7 +40,7 @@ namespace NorbeNor.Infrastructure.Services
 
             if (accountOrgId != null)
             {
-                var accessableNotifications = new List<Notification>();
+                var accessibleNotifications = new List<Notification>();
 
                 // Template-based notifications belong to the organisation that owns the template.
                 foreach (var notification in allNotifications.Where(a => a.FkNotificationNotificationTemplateId != null))
@@ -52,7 +52,7 @@ namespace NorbeNor.Infrastructure.Services
 
                     if (notificationTemplate != null && notificationTemplate.FkNotificiationTemplateAccountOrgId == accountOrgId)
                     {
-                        accessableNotifications.Add(notification);
+                        accessibleNotifications.Add(notification);
                     }
                 }
 
@@ -70,14 +70,14 @@ namespace NorbeNor.Infrastructure.Services
 
                         if (publicAccount != null && publicAccount.FkPublicAccountAccountOrgId == accountOrgId)
                         {
-                            accessableNotifications.Add(notification);
+                            accessibleNotifications.Add(notification);
                         }
                     }
                 }
 
                 // Template-based matches come first, followed by subscriber-based ones, rather
                 // than in query order.
-                return accessableNotifications;
+                return accessibleNotifications;
             }
 
             return allNotifications;
@@ -127,11 +127,11 @@ namespace NorbeNor.Infrastructure.Services
         {
             var responses = new Dictionary<string, SendNotificationResponse>();
             // Settings are loaded even when sending is then refused by the strategy.
-            var systemSettings = await _systemSettingService.GetAllBySystemInternalNameAsObjAsync("NorbeNor");
+            var systemSettings = await _systemSettingService.GetAllBySystemInternalNameAsObjAsync(DatabaseValues.NorbeNorSystemInternalName);
 
             // With no strategy the notification is always sent; when the strategy refuses, nothing
             // is saved and an empty dictionary is returned.
-            if (sendNotificationAllowedStrategy == null || await sendNotificationAllowedStrategy.CanSendNotificatonNowAsync(notification))
+            if (sendNotificationAllowedStrategy == null || await sendNotificationAllowedStrategy.CanSendNotificationNowAsync(notification))
             {
                 // The sender name is prefixed to the message, e.g. "Ops: Server down"; the same
                 // body is reused for every channel.
@@ -177,7 +177,7 @@ namespace NorbeNor.Infrastructure.Services
                     responses.Add("Voice", response);
                 }
 
-                // Save info about the rest of the notification and gte the tracking or message sid from Twilio & SendGrid
+                // Save info about the rest of the notification and get the tracking or message sid from Twilio & SendGrid
                 notification.DatetimeSent = DateTime.UtcNow;
                 // The queued time is kept if already set, so only notifications sent directly get
                 // a queued time equal to the send time.

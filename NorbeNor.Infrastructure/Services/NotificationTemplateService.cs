@@ -21,41 +21,40 @@ public class NotificationTemplateService : ServiceBase<NotificationTemplate>, IN
     #region Mappings
 
     /// <summary>
-    /// b and at may be null from the left joins, so every field taken from them is nullable; nty
-    /// must not be null.
+    /// status and trigger may be null from the left joins, so every field taken from them is
+    /// nullable; type must not be null.
     /// </summary>
-    private static NotificationTemplateWithFK NewTemplate(NotificationTemplate nt, NotificationType nty, BallotStatus b, AlertTrigger at)
+    private static NotificationTemplateWithFK NewTemplate(NotificationTemplate template, NotificationType type, BallotStatus status, AlertTrigger trigger)
     {
-        var nwfk = new NotificationTemplateWithFK()
+        return new NotificationTemplateWithFK()
         {
-            NotificationTemplateId = nt.NotificationTemplateId,
-            TemplateText = nt.TemplateText,
-            TemplateTextES = nt.TemplateTextES,
-            Name = nt.Name,
-            Description = nt.Description,
-            IsEnabled = nt.IsEnabled,
-            NotificationTypeId = nty.NotificationTypeId,
-            NotificationTypeInternalName = nty.InternalName,
-            BallotStatusId = b?.BallotStatusId,
-            InternalStatusName = b?.InternalStatusName,
-            InternalStatusReason = b?.InternalStatusReason,
-            ExternalStatusName = b?.ExternalStatusName,
-            ExternalStatusReason = b?.ExternalStatusReason,
-            IsStatusEnabled = b?.IsEnabled,
-            IsStatusSubscribable = b?.IsSubscribable,
-            StatusOrder = b?.StatusOrder,
-            AccountOrgId = nt.FkNotificiationTemplateAccountOrgId,
-            AlertTriggerId = at?.AlertTriggerId,
-            AlertTriggerExternalName = at?.ExternalTriggerName
+            NotificationTemplateId = template.NotificationTemplateId,
+            TemplateText = template.TemplateText,
+            TemplateTextES = template.TemplateTextES,
+            Name = template.Name,
+            Description = template.Description,
+            IsEnabled = template.IsEnabled,
+            NotificationTypeId = type.NotificationTypeId,
+            NotificationTypeInternalName = type.InternalName,
+            BallotStatusId = status?.BallotStatusId,
+            InternalStatusName = status?.InternalStatusName,
+            InternalStatusReason = status?.InternalStatusReason,
+            ExternalStatusName = status?.ExternalStatusName,
+            ExternalStatusReason = status?.ExternalStatusReason,
+            IsStatusEnabled = status?.IsEnabled,
+            IsStatusSubscribable = status?.IsSubscribable,
+            StatusOrder = status?.StatusOrder,
+            AccountOrgId = template.FkNotificiationTemplateAccountOrgId,
+            AlertTriggerId = trigger?.AlertTriggerId,
+            AlertTriggerExternalName = trigger?.ExternalTriggerName
         };
-        return nwfk;
     }
 
     public async Task<NotificationTemplateWithFK> GetWithFKAsync(int id)
     {
-        // Same left-join shape as GetAllWithFKAsyncAsync, narrowed to one id; returns null when
+        // Same left-join shape as GetAllWithFKAsync, narrowed to one id; returns null when
         // the id or its notification type is not found.
-        var nwfk = await DbContext.NotificationTemplate.Where(nt => nt.NotificationTemplateId == id)
+        return await DbContext.NotificationTemplate.Where(nt => nt.NotificationTemplateId == id)
             .Join(DbContext.NotificationType,
                     nt => nt.FkNotificationTemplateNotificationTypeId, nty => nty.NotificationTypeId, (nt, nty) => new { nt, nty })
             .GroupJoin(DbContext.BallotStatus, h => h.nt.FkNotificationTemplateBallotStatusId, b => b.BallotStatusId, (h, bl) => new { h, bl })
@@ -66,8 +65,6 @@ public class NotificationTemplateService : ServiceBase<NotificationTemplate>, IN
             (h, atl) => new { h.h.nt, h.h.nty, h.h.b, at = atl })
             .Select(h => NewTemplate(h.nt, h.nty, h.b, h.at))
             .FirstOrDefaultAsync();
-
-        return nwfk;
     }
 
     public override async Task<List<NotificationTemplate>> GetAllAsync()
@@ -80,7 +77,7 @@ public class NotificationTemplateService : ServiceBase<NotificationTemplate>, IN
 
     }
 
-    public async Task<List<NotificationTemplateWithFK>> GetAllWithFKAsyncAsync(int accountOrgId = -1, string notificationTypeInternalName = null)
+    public async Task<List<NotificationTemplateWithFK>> GetAllWithFKAsync(int accountOrgId = -1, string notificationTypeInternalName = null)
     {
         var q = DbContext.NotificationTemplate.Join(DbContext.NotificationType,
                     nt => nt.FkNotificationTemplateNotificationTypeId, nty => nty.NotificationTypeId, (nt, nty) => new { nt, nty })

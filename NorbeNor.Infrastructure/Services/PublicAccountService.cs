@@ -29,7 +29,7 @@ public class PublicAccountService(SysMgmtContext dbContext, NorbeNorContext norb
         var resp = await _httpClient.GetFromJsonAsyncSafe<ExternalUserResponse>(url);
         if (resp != null && resp.succeeded)
         {
-            var ret = new PublicAccount
+            return new PublicAccount
             {
                 PublicAccountId = resp.data!.publicAccountId,
                 FkPublicAccountAccountOrgId = resp.data.accountOrgId ?? 0,
@@ -38,7 +38,6 @@ public class PublicAccountService(SysMgmtContext dbContext, NorbeNorContext norb
                 LastName = resp.data.lastName,
                 Login = resp.data.login
             };
-            return ret;
         }
         else
             return new PublicAccount();
@@ -76,7 +75,7 @@ public class PublicAccountService(SysMgmtContext dbContext, NorbeNorContext norb
             var ret = new List<PublicAccount>();
             foreach (var i in resp.data)
             {
-                var pub = new PublicAccount
+                ret.Add(new PublicAccount
                 {
                     PublicAccountId = i.publicAccountId,
                     FkPublicAccountAccountOrgId = i.accountOrgId ?? 0,
@@ -84,9 +83,7 @@ public class PublicAccountService(SysMgmtContext dbContext, NorbeNorContext norb
                     FirstName = i.firstName,
                     LastName = i.lastName,
                     Login = i.login
-                };
-
-                ret.Add(pub);
+                });
             }
 
             return ret;
@@ -129,13 +126,13 @@ public class PublicAccountService(SysMgmtContext dbContext, NorbeNorContext norb
 
         Console.WriteLine($"Pubs End: {DateTime.UtcNow:yyyy-MM-dd HH:mm:ss.fff}");
 
-        var pubs2 = pubs.Distinct().ToList();
+        var uniquePubs = pubs.Distinct().ToList();
 
-        var subs = _norbeNorContext.Subscriber.Where(x => pubs2.Select(x => x.PublicAccountId).Contains(x.FkSubscriberIdPublicAccountId))
+        var subs = _norbeNorContext.Subscriber.Where(x => uniquePubs.Select(x => x.PublicAccountId).Contains(x.FkSubscriberIdPublicAccountId))
                                               .AsNoTracking()
                                               .AsEnumerable();
 
-        var join = pubs2.Join(subs, a => a.PublicAccountId, b => b.FkSubscriberIdPublicAccountId, (a, b) => a)
+        var join = uniquePubs.Join(subs, a => a.PublicAccountId, b => b.FkSubscriberIdPublicAccountId, (a, b) => a)
                        .Skip((page - 1) * pageSize).Take(pageSize)
                        .AsEnumerable();
 

@@ -71,21 +71,17 @@ public class ResetPasswordService : SystemManagementApiBase, IEntity
     private static string GetResetPasswordLink(string website, string email)
     {
         var url = GetResetPasswordUrl(website, email);
-        var message = $"<a href=\"{url}\">[Click Here To Reset Your Password]</a>";
-        return message;
+        return $"<a href=\"{url}\">[Click Here To Reset Your Password]</a>";
     }
 
     private static string GetResetPasswordUrl(string website, string email)
     {
         var guid = Guid.NewGuid().ToString().ToLower();
 
-        var ret = string.Format("{0}/ResetPassword?type=0&id={1}&email={2}",
+        return string.Format("{0}/ResetPassword?type=0&id={1}&email={2}",
                                                                                 website,
                                                                                 guid,
                                                                                 HttpUtility.UrlEncode(email));
-
-
-        return ret;
     }
 
     public async Task ResetPasswordExternalAsync(ResetPasswordBody body)

@@ -25,15 +25,13 @@ namespace NorbeNor.Infrastructure.Services
 
         private async Task InitializeAsync()
         {
-            const string SYSTEM_INTERNAL_NAME = "NorbeNor";
-
             if (this.timeZoneInfo == null)
             {
                 Domain.Models.SystemSettings norbeNorSettings = null;
 
                 try
                 {
-                    norbeNorSettings = await _systemSettingsService.GetAllBySystemInternalNameAsObjAsync(SYSTEM_INTERNAL_NAME);
+                    norbeNorSettings = await _systemSettingsService.GetAllBySystemInternalNameAsObjAsync(DatabaseValues.NorbeNorSystemInternalName);
                     var timeZoneInfoTemp = TimeZoneInfo.GetSystemTimeZones().Where(x => x.DisplayName == norbeNorSettings.TextAlertSendingTimeZone || x.Id == norbeNorSettings.TextAlertSendingTimeZone).FirstOrDefault();
 
                     if (timeZoneInfoTemp != null)
@@ -53,7 +51,7 @@ namespace NorbeNor.Infrastructure.Services
             }
         }
 
-        public async Task<bool> CanSendNotificatonNowAsync(Notification notification)
+        public async Task<bool> CanSendNotificationNowAsync(Notification notification)
         {
             await InitializeAsync();
             if (timeZoneInfo == null)

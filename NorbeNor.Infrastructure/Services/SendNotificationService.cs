@@ -27,7 +27,7 @@ namespace NorbeNor.Infrastructure.Services
         private SystemSettings _settings;
         private readonly SecretClient _secretClient;
 
-        private string _twilioAccoutSid;
+        private string _twilioAccountSid;
         private string _twilioAuthToken;
         private string _sendGridApiKey;
         private string _emailTemplate;
@@ -49,14 +49,14 @@ namespace NorbeNor.Infrastructure.Services
         {
             // Settings are loaded once per instance; later changes to the system settings are not
             // seen until a new instance is made.
-            return _settings ??= (await new SystemSettingService(_configuration, _httpClient).GetAllBySystemInternalNameAsObjAsync("NorbeNor"));
+            return _settings ??= (await new SystemSettingService(_configuration, _httpClient).GetAllBySystemInternalNameAsObjAsync(DatabaseValues.NorbeNorSystemInternalName));
         }
 
-        private async Task<string> GetTwilioAccoutSidAsync()
+        private async Task<string> GetTwilioAccountSidAsync()
         {
             // Each secret is read from the vault on first use and cached, so a rotated value is
             // only picked up by a new instance.
-            return _twilioAccoutSid ??= (await _secretClient.GetSecretAsync("Twilio-Account-Sid")).Value.Value;
+            return _twilioAccountSid ??= (await _secretClient.GetSecretAsync("Twilio-Account-Sid")).Value.Value;
         }
 
         private async Task<string> GetTwilioAuthTokenAsync()
@@ -90,14 +90,13 @@ namespace NorbeNor.Infrastructure.Services
                 {
                     // Twilio client setup is global, so it is repeated before every send rather
                     // than done once.
-                    TwilioClient.Init(await GetTwilioAccoutSidAsync(), await GetTwilioAuthTokenAsync());
-                    string msg = obj.Message;
+                    TwilioClient.Init(await GetTwilioAccountSidAsync(), await GetTwilioAuthTokenAsync());
                     var numberFrom = new PhoneNumber(settings.TwilioPhoneNumber);
 
                     var message = await MessageResource.CreateAsync(
                         to: new PhoneNumber(obj.PhoneNumber),
                         from: numberFrom,
-                        body: msg);
+                        body: obj.Message);
 
                     // The Twilio message id is kept so delivery can be traced later.
                     response.TrackingId = message.Sid;
@@ -135,7 +134,7 @@ namespace NorbeNor.Infrastructure.Services
             {
                 try
                 {
-                    TwilioClient.Init(await GetTwilioAccoutSidAsync(), await GetTwilioAuthTokenAsync());
+                    TwilioClient.Init(await GetTwilioAccountSidAsync(), await GetTwilioAuthTokenAsync());
                     // The message is escaped before it goes into the spoken XML, so characters
                     // such as "<" or "&" in the text cannot break the markup.
                     var xmlResponse = new Twilio.Types.Twiml("<Response><Say>" + System.Security.SecurityElement.Escape(obj.Message) + "</Say></Response>");

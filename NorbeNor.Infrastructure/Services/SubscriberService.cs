@@ -75,9 +75,7 @@ namespace NorbeNor.Infrastructure.Services
                 (pubAcct, subscriber) => subscriber  // Select the subscriber part from the result
                 );
 
-            var final = query.ToList();
-
-            return final;
+            return query.ToList();
         }
     }
 }

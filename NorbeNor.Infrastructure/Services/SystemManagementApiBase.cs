@@ -47,17 +47,17 @@ namespace NorbeNor.Infrastructure.Services
         /// </summary>
         public async Task<string> GetSysMgmtApiTokenAsync()
         {
-            string tok = string.Empty;
+            string newToken = string.Empty;
 
             if (token == string.Empty || refreshTokenExpiryTime < DateTime.UtcNow)
             {
-                var norbeNorApiPocPassValue = await GetSecretAsync("NORBENOR-API-Password");
+                var norbeNorApiPassword = await GetSecretAsync("NORBENOR-API-Password");
 
                 var tokenUrl = _configuration["NorbeNorConfig:SystemManagementTokenUrl"];
                 var tokenData = new Dictionary<string, string>
                 {
                     { "username", "notify-svc@mailhost.example" },
-                    { "password", norbeNorApiPocPassValue.SecretValue},
+                    { "password", norbeNorApiPassword.SecretValue},
                     { "otp", "" },
                     { "resetInternalPasswordBypass", "" }
                 };
@@ -69,26 +69,24 @@ namespace NorbeNor.Infrastructure.Services
                 // The token is kept in a local variable and not in the token field, so the field
                 // stays empty and every call asks for a new token. When no new token is requested,
                 // an empty string is returned.
-                tok = tokenContent.data.token;
+                newToken = tokenContent.data.token;
                 refreshTokenExpiryTime = tokenContent.data.refreshTokenExpiryTime;
             }
 
-            return tok;
+            return newToken;
         }
 
         private async Task<SecretResponse> GetSecretAsync(string secret)
         {
             string keyVault = @"https://" + _configuration["Keyvault"] + ".vault.azure.net/";
             // A new vault client is made on every call; nothing is cached here.
-            var _secretClient = new SecretClient(new Uri(keyVault), new DefaultAzureCredential());
-            var secretVal = await _secretClient.GetSecretAsync(secret);
-            var val = secretVal.Value.Value;
-            var ret = new SecretResponse()
+            var secretClient = new SecretClient(new Uri(keyVault), new DefaultAzureCredential());
+            var secretVal = await secretClient.GetSecretAsync(secret);
+            return new SecretResponse()
             {
                 SecretName = secret,
-                SecretValue = val
+                SecretValue = secretVal.Value.Value
             };
-            return ret;
         }
 
         /// <summary>

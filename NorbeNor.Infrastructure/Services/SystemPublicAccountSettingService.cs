@@ -26,17 +26,14 @@ namespace NorbeNor.Infrastructure.Services
         /// </summary>
         public async Task<SystemPublicAccountSetting> GetAsync(int id)
         {
-            var token = await GetSysMgmtApiTokenAsync();
-
-            //add token to client
-            AddTokenToClient(token);
+            AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
             var resp = await _httpClient.GetFromJsonAsyncSafe<ExternalUserSettingResponse>(path: $"/api/externalusersettings/byid?id={id}", caller: "GetAsync");
 
 
             if (resp != null && resp.succeeded && resp.data != null)
             {
-                SystemPublicAccountSetting ss = new()
+                return new SystemPublicAccountSetting
                 {
                     SystemPublicAccountSettingId = resp.data.id,
                     FkSystemPublicAccountSettingPublicAccountSystemSettingId = resp.data.externalSettingId,
@@ -45,7 +42,6 @@ namespace NorbeNor.Infrastructure.Services
                     VarcharValue = resp.data.varcharValue,
                     BitValue = resp.data.bitValue
                 };
-                return ss;
             }
             return new SystemPublicAccountSetting();
         }
@@ -59,10 +55,7 @@ namespace NorbeNor.Infrastructure.Services
         {
             List<SystemPublicAccountSettingWithNames> ret = new();
 
-            var token = await GetSysMgmtApiTokenAsync();
-
-            //add token to client
-            AddTokenToClient(token);
+            AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
             var resp = await _httpClient.GetFromJsonAsyncSafe<ExternalUserSettingsResponse>(path: $"/api/externalusersettings/allbyexternaluserid?id={id}", caller: "GetAllWithNamesByPublicAccountIdAsync");
 
@@ -71,7 +64,7 @@ namespace NorbeNor.Infrastructure.Services
             {
                 foreach(var s in resp.data)
                 {
-                    SystemPublicAccountSettingWithNames ss = new()
+                    ret.Add(new SystemPublicAccountSettingWithNames
                     {
                         SystemPublicAccountSettingId = s.id,
                         FkSystemPublicAccountSettingPublicAccountSystemSettingId = s.externalSettingId,
@@ -81,15 +74,13 @@ namespace NorbeNor.Infrastructure.Services
                         IntValue = s.intValue,
                         VarcharValue = s.varcharValue,
                         BitValue = s.bitValue
-                    };
-
-                    ret.Add(ss);
+                    });
                 }
             }
             // check if there is any settings from sysmgmt that the registrant hasnt already got from the acc service
             // I cannot overwrite what was already in sysmgmt since it couldve already been updated 
             // i CAN make sure what is CURRENTLY in sysmgmt has a item in the list ret though
-            var norbeNorSystemId = await GetSystemIdByInternalNameAsync("NorbeNor");
+            var norbeNorSystemId = await GetSystemIdByInternalNameAsync(DatabaseValues.NorbeNorSystemInternalName);
             // This second call relies on the token that was attached earlier in the method.
             var response = await _httpClient.GetFromJsonAsyncSafe<ExternalSettingsResponse>(path: $"/api/externalsettings/getbysystemid/{norbeNorSystemId}", caller: "GetAllWithNamesByPublicAccountIdAsync");
 
@@ -126,10 +117,7 @@ namespace NorbeNor.Infrastructure.Services
         /// </summary>
         public async Task<List<SystemPublicAccountSetting>> GetAllWithNamesByPublicAccountSystemSettingIdAsync(int id, string value = "")
         {
-            var token = await GetSysMgmtApiTokenAsync();
-
-            //add token to client
-            AddTokenToClient(token);
+            AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
             var resp = await _httpClient.GetFromJsonAsyncSafe<ExternalUserSettingsResponse>(path: $"/api/externalusersettings/allbysystemsettingid?id={id}{(value != "" ? "&value=" + System.Net.WebUtility.UrlEncode(value): "")}", caller: "GetAllWithNamesByPublicAccountSystemSettingIdAsync");
 
@@ -140,7 +128,7 @@ namespace NorbeNor.Infrastructure.Services
 
                 foreach (var s in resp.data)
                 {
-                    SystemPublicAccountSetting ss = new()
+                    ret.Add(new SystemPublicAccountSetting
                     {
                         SystemPublicAccountSettingId = s.id,
                         FkSystemPublicAccountSettingPublicAccountSystemSettingId = s.externalSettingId,                      
@@ -148,9 +136,7 @@ namespace NorbeNor.Infrastructure.Services
                         IntValue = s.intValue,
                         VarcharValue = s.varcharValue,
                         BitValue = s.bitValue
-                    };
-
-                    ret.Add(ss);
+                    });
                 }
                 return ret;
             }
@@ -174,10 +160,7 @@ namespace NorbeNor.Infrastructure.Services
                 VarcharValue = obj.VarcharValue,
                 BitValue = obj.BitValue
             };
-            var token = await GetSysMgmtApiTokenAsync();
-
-            //add token to client
-            AddTokenToClient(token);
+            AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
             var resp = await _httpClient.PostAsJsonAsync("/api/externalusersettings/save", body);
 
@@ -206,10 +189,7 @@ namespace NorbeNor.Infrastructure.Services
                 VarcharValue = obj.VarcharValue,
                 BitValue = obj.BitValue
             };
-            var token = await GetSysMgmtApiTokenAsync();
-
-            //add token to client
-            AddTokenToClient(token);
+            AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
             var resp = await _httpClient.PostAsJsonAsync("/api/externalusersettings/save", body);
 

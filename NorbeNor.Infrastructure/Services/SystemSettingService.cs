@@ -17,7 +17,7 @@ namespace NorbeNor.Infrastructure.Services
     {        
         private readonly HttpClient _httpClient;
         /// <summary>
-        /// This field is not read in the shown code.
+        /// This field is not read.
         /// </summary>
         private readonly SystemEnvironment _env = SystemEnvironment.DEV;
 
@@ -30,18 +30,15 @@ namespace NorbeNor.Infrastructure.Services
         public async Task<SystemSetting> GetAsync(string internalName)
         {
 
-            var token = await GetSysMgmtApiTokenAsync();
-
-            //add token to client
-            AddTokenToClient(token);
+            AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
             // The system id for "NorbeNor" is looked up on every call, so each GetAsync makes two
             // requests.
-            var resp = await _httpClient.GetFromJsonAsyncSafe<SystemSettingResponse>(path: $"/api/settings/getbyinternalname/{await GetSystemIdByInternalNameAsync("NorbeNor")}/{internalName}", caller: "GetAsync");     
+            var resp = await _httpClient.GetFromJsonAsyncSafe<SystemSettingResponse>(path: $"/api/settings/getbyinternalname/{await GetSystemIdByInternalNameAsync(DatabaseValues.NorbeNorSystemInternalName)}/{internalName}", caller: "GetAsync");     
 
             if (resp is not null && resp.succeeded && resp.data is not null)
             {
-                SystemSetting ss = new()
+                return new SystemSetting
                 {
                     SystemSettingId = resp.data.id,
                     InternalName = resp.data.internalName,
@@ -52,7 +49,6 @@ namespace NorbeNor.Infrastructure.Services
                     VarcharValue = resp.data.dataType == (int)DataTypes.Bit || resp.data.dataType == (int)DataTypes.Int ? null: resp.data.value,
                     IsSettingEnabled = resp.data.isEnabled
                 };
-                return ss;
             }                       
             return new SystemSetting();
         }
@@ -63,16 +59,13 @@ namespace NorbeNor.Infrastructure.Services
         /// </summary>
         public async Task<SystemSettings> GetAllBySystemInternalNameAsObjAsync(string internalName)
         {
-            var token = await GetSysMgmtApiTokenAsync();
-
-            //add token to client
-            AddTokenToClient(token);
+            AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
             // The system id is looked up after the token is attached, so the lookup request goes
             // out with the token.
-            var internalID = await GetSystemIdByInternalNameAsync(internalName);
+            var systemId = await GetSystemIdByInternalNameAsync(internalName);
 
-            var resp = await _httpClient.GetFromJsonAsyncSafe<SystemSettingsResponse>(path: $"/api/settings/getbysystemid/{internalID}",caller: "GetAllBySystemInternalNameAsObjAsync");
+            var resp = await _httpClient.GetFromJsonAsyncSafe<SystemSettingsResponse>(path: $"/api/settings/getbysystemid/{systemId}",caller: "GetAllBySystemInternalNameAsObjAsync");
             
             if (resp is not null && resp.succeeded && resp.data is not null)
             {
@@ -82,7 +75,7 @@ namespace NorbeNor.Infrastructure.Services
                 {
 
 
-                    SystemSetting ss = new()
+                    SystemSetting setting = new()
                     {
                         SystemSettingId = s.id,
                         InternalName = s.internalName,
@@ -94,116 +87,116 @@ namespace NorbeNor.Infrastructure.Services
                         IsSettingEnabled = s.isEnabled
                     };
 
-                    switch (ss.InternalName)
+                    switch (setting.InternalName)
                     {
                         case "sms_notifications":
-                            settings.SMSNotifications = ss.BitValue;
+                            settings.SMSNotifications = setting.BitValue;
                             break;
                         case "email_notifications":
-                            settings.EmailNotifications = ss.BitValue;
+                            settings.EmailNotifications = setting.BitValue;
                             break;
                         case "dashboard_notifications":
-                            settings.DashboardNotifications = ss.BitValue;
+                            settings.DashboardNotifications = setting.BitValue;
                             break;
                         case "phone_call_notifications":
-                            settings.PhoneCallNotifications = ss.BitValue;
+                            settings.PhoneCallNotifications = setting.BitValue;
                             break;
                         case "notification_chat_button":
-                            settings.NotificationChatButton = ss.BitValue;
+                            settings.NotificationChatButton = setting.BitValue;
                             break;
                         case "language_preference_selector":
-                            settings.LanguagePreferenceSelector = ss.BitValue;
+                            settings.LanguagePreferenceSelector = setting.BitValue;
                             break;
                         case "twilio_phone_number":
-                            settings.TwilioPhoneNumber = ss.VarcharValue;
+                            settings.TwilioPhoneNumber = setting.VarcharValue;
                             break;
                         case "allow_external_notifications":
-                            settings.AllowExternalNotifications = ss.BitValue;
+                            settings.AllowExternalNotifications = setting.BitValue;
                             break;
                         case "auto_subscribe_public_users":
-                            settings.AutoSubscibePublicUsers = ss.BitValue;
+                            settings.AutoSubscibePublicUsers = setting.BitValue;
                             break;
                         case "allow_internal_user_password_reset":
-                            settings.AllowInternalUserPasswordReset = ss.BitValue;
+                            settings.AllowInternalUserPasswordReset = setting.BitValue;
                             break;
                         case "password_reset_url":
-                            settings.PasswordResetUrl = ss.VarcharValue;
+                            settings.PasswordResetUrl = setting.VarcharValue;
                             break;
                         case "allow_internal_user_email_update":
-                            settings.AllowInternalUserUpdateEmail = ss.BitValue;
+                            settings.AllowInternalUserUpdateEmail = setting.BitValue;
                             break;
                         case "email_update_url":
-                            settings.EmailUpdateUrl = ss.VarcharValue;
+                            settings.EmailUpdateUrl = setting.VarcharValue;
                             break;
                         case "allow_internal_user_resend_notification":
-                            settings.AllowInternalUserResendNotification = ss.BitValue;
+                            settings.AllowInternalUserResendNotification = setting.BitValue;
                             break;
                         case "allow_internal_user_custom_message":
-                            settings.AllowInternalUserCustomMessage = ss.BitValue;
+                            settings.AllowInternalUserCustomMessage = setting.BitValue;
                             break;
                         case "alert_trigger_view":
-                            settings.AlertTriggerView = ss.BitValue;
+                            settings.AlertTriggerView = setting.BitValue;
                             break;
 
                         case "alert_trigger_add":
-                            settings.AlertTriggerAdd = ss.BitValue;
+                            settings.AlertTriggerAdd = setting.BitValue;
                             break;
                         case "alert_trigger_edit":
-                            settings.AlertTriggerEdit = ss.BitValue;
+                            settings.AlertTriggerEdit = setting.BitValue;
                             break;
                         case "ballot_status_view":
-                            settings.BallotStatusView = ss.BitValue;
+                            settings.BallotStatusView = setting.BitValue;
                             break;
                         case "ballot_status_add":
-                            settings.BallotStatusAdd = ss.BitValue;
+                            settings.BallotStatusAdd = setting.BitValue;
                             break;
                         case "ballot_status_edit":
-                            settings.BallotStatusEdit = ss.BitValue;
+                            settings.BallotStatusEdit = setting.BitValue;
                             break;
                         case "norbenor_logout_minutes":
                             // A missing int gives 0 minutes.
-                            settings.NorbeNorLogoutMinutes = ss.IntValue ?? 0;
+                            settings.NorbeNorLogoutMinutes = setting.IntValue ?? 0;
                             break;
                         case "allow_upload_alert":
-                            settings.AllowUploadAlert = ss.BitValue;
+                            settings.AllowUploadAlert = setting.BitValue;
                             break;
                         case "allow_upload_ballot":
-                            settings.AllowUploadBallot = ss.BitValue;
+                            settings.AllowUploadBallot = setting.BitValue;
                             break;
                         case "allow_upload_election":
-                            settings.AllowUploadElection = ss.BitValue;
+                            settings.AllowUploadElection = setting.BitValue;
                             break;
                         case "allow_upload_registrant":
-                            settings.AllowUploadRegistrant = ss.BitValue;
+                            settings.AllowUploadRegistrant = setting.BitValue;
                             break;
                         case "alert_trigger_templates_view":
-                            settings.AlertTriggerTemplatesView = ss.BitValue;
+                            settings.AlertTriggerTemplatesView = setting.BitValue;
                             break;
                         case "alert_trigger_templates_add":
-                            settings.AlertTriggerTemplatesAdd = ss.BitValue;
+                            settings.AlertTriggerTemplatesAdd = setting.BitValue;
                             break;
                         case "alert_trigger_templates_edit":
-                            settings.AlertTriggerTemplatesEdit = ss.BitValue;
+                            settings.AlertTriggerTemplatesEdit = setting.BitValue;
                             break;
                         case "text_alert_sending_start_time":
-                            settings.TextAlertSendingStartTime = ss.VarcharValue;
+                            settings.TextAlertSendingStartTime = setting.VarcharValue;
                             break;
                         case "text_alert_sending_end_time":
-                            settings.TextAlertSendingEndTime = ss.VarcharValue;
+                            settings.TextAlertSendingEndTime = setting.VarcharValue;
                             break;
                         case "text_alert_sending_time_zone":
-                            settings.TextAlertSendingTimeZone = ss.VarcharValue;
+                            settings.TextAlertSendingTimeZone = setting.VarcharValue;
                             break;
                         case "message_from_name":
-                            settings.MessageFromName = ss.VarcharValue;
+                            settings.MessageFromName = setting.VarcharValue;
                             break;
                         case "allow_external_user_password_reset":
-                            settings.AllowExternalUserPasswordReset = ss.BitValue;
+                            settings.AllowExternalUserPasswordReset = setting.BitValue;
                             break;
                         case "sms_text_alert_limit":
                             // A missing int gives 160, for example an Int setting whose value was
                             // null. A non-Int setting with this name gives null and so also 160.
-                            settings.SmsMessageMaxLength = ss.IntValue ?? 160;
+                            settings.SmsMessageMaxLength = setting.IntValue ?? 160;
                             break;
 
                     }

@@ -19,10 +19,7 @@ namespace NorbeNor.Infrastructure.Services
         }
         public async Task<ValueCategoryResponse> GetByInternalNameAsync(string internalName)
         {
-            var token = await GetSysMgmtApiTokenAsync();
-
-            //add token to client
-            AddTokenToClient(token);
+            AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
 
             // The name is added to the path as given, without URL encoding.

@@ -19,10 +19,7 @@ namespace NorbeNor.Infrastructure.Services
         }
         public async Task<List<SystemValue>> GetAllByCategoryIdAsync(int id)
         {
-            var token = await GetSysMgmtApiTokenAsync();
-
-            //add token to client
-            AddTokenToClient(token);
+            AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
             var resp = await _httpClient.GetFromJsonAsyncSafe<SystemValueResponse>(path: $"/api/systemvalues/getbycategoryid?categoryid={id}", caller: "GetAllByCategoryIdAsync");
 

@@ -17,7 +17,7 @@ public class NotificationTemplateController(INotificationTemplateService templat
     public async Task<List<NotificationTemplateWithFK>> GetAllWithFk(string? notificationTypeInternalName, [FromServices] AccountOrgService accountOrgs)
     {
         var orgs = await accountOrgs.GetAllAsync();
-        var list = await templates.GetAllWithFKAsyncAsync(-1, notificationTypeInternalName);
+        var list = await templates.GetAllWithFKAsync(-1, notificationTypeInternalName);
         list.ForEach(t => t.AccountOrgInternalName = orgs.FirstOrDefault(o => o.AccountOrgId == t.AccountOrgId)?.InternalName);
         return list;
     }

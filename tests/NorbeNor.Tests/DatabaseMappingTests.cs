@@ -47,7 +47,7 @@ public class DatabaseMappingTests(ServerFactory server)
         });
 
         using var readScope = server.Services.CreateScope();
-        var read = (await server.Service<INotificationTemplateService>(readScope).GetAllWithFKAsyncAsync(9002, DatabaseValues.BallotStatusNotificationTypeInternalName))
+        var read = (await server.Service<INotificationTemplateService>(readScope).GetAllWithFKAsync(9002, DatabaseValues.BallotStatusNotificationTypeInternalName))
             .Single(t => t.NotificationTemplateId == template.NotificationTemplateId);
         Assert.Equal("Your ballot was rejected.", read.TemplateText);
         Assert.Equal(DatabaseValues.BallotStatusNotificationTypeInternalName, read.NotificationTypeInternalName);
