@@ -10,6 +10,7 @@ using System.Net.Http.Json;
 using NorbeNor.Client.Components;
 using NorbeNor.Domain.Entities;
 using NorbeNor.Domain.Models;
+using NorbeNor.Infrastructure;
 
 namespace NorbeNor.Client.Pages.InternalUsers;
 
@@ -21,7 +22,7 @@ namespace NorbeNor.Client.Pages.InternalUsers;
 [Route("/internal-user/{Id:int}/alert-trigger-templates")]
 public class AlertTriggerTemplates : TemplatesComponentBase
 {
-    protected override string NotificationTypeInternalName { get => "Voter Registration Alerts"; }
+    protected override string NotificationTypeInternalName { get => DatabaseValues.AlertTriggerNotificationTypeInternalName; }
     protected override string EntityDescriptiveName { get => SharedLoc["AlertTrigger"]; }
     /// <summary>
     /// The base class stores the model as EditModel. The cast holds because both factory methods on

@@ -7,12 +7,13 @@ using System.Diagnostics;
 using System.Net.Http.Json;
 using NorbeNor.Domain.Entities;
 using NorbeNor.Domain.Models;
+using NorbeNor.Infrastructure;
 
 namespace NorbeNor.Client.Pages.InternalUsers
 {
     public partial class MessageTemplates : TemplatesComponentBase
     {
-        protected override string NotificationTypeInternalName => "Ballot Status";
+        protected override string NotificationTypeInternalName => DatabaseValues.BallotStatusNotificationTypeInternalName;
         protected override string EntityDescriptiveName => Loc["BallotStatus"];
         protected List<BallotStatus> BallotStatuses { get; set; } = new List<BallotStatus>();
 
