@@ -13,7 +13,7 @@ namespace NorbeNor.Domain.Entities
         public int NotificationTemplateId { get; set; }
         public int FkNotificationTemplateNotificationTypeId { get; set; }
         public int? FkNotificationTemplateBallotStatusId { get; set; }
-        public int FkNotificiationTemplateAccountOrgId { get; set; }
+        public int FkNotificationTemplateAccountOrgId { get; set; }
         public int? FkNotificationTemplateAlertTriggerId { get; set; }
         public int? FkNotificationTemplateTrackingId { get; set; }
         public string TemplateText { get; set; }

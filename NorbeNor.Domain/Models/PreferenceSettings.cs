@@ -35,7 +35,7 @@ public class PreferenceSettings : NotifyPropertyChangedEntity
         get { return _phoneNumber; }
         // Raising notices for the two derived properties keeps bound views in step, since they
         // have no setters of their own.
-        set { SetProperty(ref _phoneNumber, value, nameof(phoneNumber), () => { OnPropertyChanged("phoneNumberFormatted"); OnPropertyChanged("phoneNumberMasked"); }); }
+        set { SetProperty(ref _phoneNumber, value, nameof(phoneNumber), () => { OnPropertyChanged(nameof(phoneNumberFormatted)); OnPropertyChanged(nameof(phoneNumberMasked)); }); }
     }
     /// <summary>
     /// Needs at least ten digits: "5551234567" shows as "(555) 123-4567"; shorter input gives null.

@@ -43,7 +43,7 @@ public class SystemSettings
     public SystemEnvironment Environment { get; set; }
     public bool AllowExternalUserPasswordReset { get; set; }
     public bool AllowExternalNotifications { get; set; }
-    public bool AutoSubscibePublicUsers { get; set; }
+    public bool AutoSubscribePublicUsers { get; set; }
     public bool AllowInternalUserPasswordReset { get; set; }
     public string? PasswordResetUrl { get; set; }
     public bool AllowInternalUserUpdateEmail { get; set; }

@@ -50,7 +50,7 @@ namespace NorbeNor.Infrastructure.Services
                     var notificationTemplate = await DbContext.NotificationTemplate
                        .FirstOrDefaultAsync(_ => _.NotificationTemplateId == notification.FkNotificationNotificationTemplateId);
 
-                    if (notificationTemplate != null && notificationTemplate.FkNotificiationTemplateAccountOrgId == accountOrgId)
+                    if (notificationTemplate != null && notificationTemplate.FkNotificationTemplateAccountOrgId == accountOrgId)
                     {
                         accessibleNotifications.Add(notification);
                     }

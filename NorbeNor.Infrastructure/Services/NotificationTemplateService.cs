@@ -44,7 +44,7 @@ public class NotificationTemplateService : ServiceBase<NotificationTemplate>, IN
             IsStatusEnabled = status?.IsEnabled,
             IsStatusSubscribable = status?.IsSubscribable,
             StatusOrder = status?.StatusOrder,
-            AccountOrgId = template.FkNotificiationTemplateAccountOrgId,
+            AccountOrgId = template.FkNotificationTemplateAccountOrgId,
             AlertTriggerId = trigger?.AlertTriggerId,
             AlertTriggerExternalName = trigger?.ExternalTriggerName
         };
@@ -97,7 +97,7 @@ public class NotificationTemplateService : ServiceBase<NotificationTemplate>, IN
         // -1 is the "no filter" value; any other id, including 0, restricts to that organisation.
         if (accountOrgId != -1)
         {
-            q = q.Where(h => h.nt.FkNotificiationTemplateAccountOrgId == accountOrgId);
+            q = q.Where(h => h.nt.FkNotificationTemplateAccountOrgId == accountOrgId);
         }
         else
         {

@@ -114,7 +114,7 @@ namespace NorbeNor.Infrastructure.Services
                             settings.AllowExternalNotifications = setting.BitValue;
                             break;
                         case "auto_subscribe_public_users":
-                            settings.AutoSubscibePublicUsers = setting.BitValue;
+                            settings.AutoSubscribePublicUsers = setting.BitValue;
                             break;
                         case "allow_internal_user_password_reset":
                             settings.AllowInternalUserPasswordReset = setting.BitValue;

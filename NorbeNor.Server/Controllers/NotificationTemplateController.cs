@@ -59,7 +59,7 @@ public class NotificationTemplateController(INotificationTemplateService templat
         NotificationTemplateId = template.NotificationTemplateId,
         FkNotificationTemplateNotificationTypeId = (await notificationTypes.GetAsync(template.NotificationTypeInternalName)).NotificationTypeId,
         FkNotificationTemplateBallotStatusId = template.BallotStatusId,
-        FkNotificiationTemplateAccountOrgId = template.AccountOrgId,
+        FkNotificationTemplateAccountOrgId = template.AccountOrgId,
         FkNotificationTemplateAlertTriggerId = template.AlertTriggerId,
         FkNotificationTemplateTrackingId = template.TrackingId,
         Name = template.Name,

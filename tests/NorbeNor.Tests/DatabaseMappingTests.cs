@@ -38,7 +38,7 @@ public class DatabaseMappingTests(ServerFactory server)
         {
             FkNotificationTemplateNotificationTypeId = type.NotificationTypeId,
             FkNotificationTemplateBallotStatusId = status.BallotStatusId,
-            FkNotificiationTemplateAccountOrgId = 9002,
+            FkNotificationTemplateAccountOrgId = 9002,
             Name = "Rejected ballot",
             Description = "Sent when a ballot is rejected",
             TemplateText = "Your ballot was rejected.",

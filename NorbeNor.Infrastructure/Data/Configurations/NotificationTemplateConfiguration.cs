@@ -46,9 +46,8 @@ namespace NorbeNor.Infrastructure.Data.Configurations
                 .HasDefaultValueSql("((0))")
                 .HasColumnName("fk_notification_template__tracking_id");
 
-            // The property and column names keep the spelling "Notificiation" so they match the
-            // table; renaming the column would break the mapping.
-            entity.Property(e => e.FkNotificiationTemplateAccountOrgId).HasColumnName("fk_notificiation_template__account_org_id");
+            // The column name keeps the spelling "notificiation" of the stored table.
+            entity.Property(e => e.FkNotificationTemplateAccountOrgId).HasColumnName("fk_notificiation_template__account_org_id");
 
             entity.Property(e => e.IsEnabled).HasColumnName("is_enabled");
 
