@@ -116,9 +116,9 @@ namespace NorbeNor.Infrastructure.Services
         {
             AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
-            // The trailing 3 selects the system whose menu items are returned, and the permissions
-            // call uses the same value.
-            string endpoint = $"/api/menuitems/getbyuserid/{userId}/3"; // 3 for NorbeNor
+            // The trailing system id selects the system whose menu items are returned, and the
+            // permissions call uses the same value.
+            string endpoint = $"/api/menuitems/getbyuserid/{userId}/{SystemSettings.Ids.NorbeNorSystem}";
 
             HttpResponseMessage response = await _httpClient.GetAsync(endpoint);
 
@@ -149,7 +149,7 @@ namespace NorbeNor.Infrastructure.Services
             AddTokenToClient(await GetSysMgmtApiTokenAsync());
 
             return await _httpClient.GetFromJsonAsyncSafe<PermissionsResponse>(
-	            $"/api/internalusers/{userId}/permissions/3"
+	            $"/api/internalusers/{userId}/permissions/{SystemSettings.Ids.NorbeNorSystem}"
             );
         }
     }

@@ -62,8 +62,8 @@ namespace NorbeNor.Infrastructure.Services
         {
             try
             {
-                // The fixed 3 in the path is the same system id used in GetSendAsValueAsync below.
-                var endpoint = $"/api/images/getsystemimage/3/{type}";
+                // The fixed system id in the path is the same one used in GetSendAsValueAsync below.
+                var endpoint = $"/api/images/getsystemimage/{SystemSettings.Ids.NorbeNorSystem}/{type}";
 
                 var response = await _httpClient.GetAsync(endpoint);
 
@@ -176,13 +176,13 @@ namespace NorbeNor.Infrastructure.Services
         }
 
         /// <summary>
-        /// Gets a setting from the system with the fixed id 3. A failure status, an unparsable body
+        /// Gets a setting from the NorbeNor system, whose id is fixed. A failure status, an unparsable body
         /// or a null Value all give defaultValue. A transport exception is not caught here and goes
         /// up to the caller.
         /// </summary>
         private async Task<string> GetSendAsValueAsync(string internalName, string defaultValue)
         {
-            var endpoint = $"/api/settings/getbyinternalname/3/{internalName}";
+            var endpoint = $"/api/settings/getbyinternalname/{SystemSettings.Ids.NorbeNorSystem}/{internalName}";
 
             var response = await _httpClient.GetAsync(endpoint);
 
